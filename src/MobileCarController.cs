@@ -184,6 +184,7 @@ public class MobileCarController : CarController {
 					steerInput2 = Mathf.SmoothDamp (steerInput2, LeftRightInput, ref v4, speedratio);
 					steerInput = steerInput2;
 				}
+			}
 
 				//Gui Meny Mobile
 
@@ -420,7 +421,6 @@ public class MobileCarController : CarController {
 				if (Values.menuIndex == -1)
 					state = 3;
 				
-			}
 		}
 	}
 	/// <summary>

@@ -176,7 +176,7 @@ public class OnLineRaceMenu : MonoBehaviour
             Values.StartConnect = true;
             Values.loading_state = 0;
             multiPlayer.UpdateBar();
-            mainController.showMenu2(Values.menuIndexEn.loadingInGame);
+            mainController.showMenu2((int)Values.menuIndexEn.loadingInGame);
             multiPlayer.StartMultiPlayer();
         }
         else

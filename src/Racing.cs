@@ -189,6 +189,12 @@ public class Racing : MonoBehaviour
 
     public void loadRaceToPlace3(bool load)
     {
+        if (load)
+        {
+            raceToPlace3.transform.position = raceToPlace3Pos;
+            raceToPlace3.transform.eulerAngles = raceToPlace3Rot;
+        }
+        raceToPlace3.SetActive(load);
     }
 
     /// <summary>

@@ -393,9 +393,8 @@ public class SetText : MonoBehaviour {
 			// charged again (see below).
 			if(price <= Values.money || MenuC.isBought(this.itemIndex)){
 			int Oindex = PlayerPrefs.GetInt("OIndex"+Values.CurrentCarIndex);
-			// Items 7 to 9 pass only when OIndex is above 11. Other items pass when OIndex is
-			// below or above 11, never when it equals 11.
-			if((Oindex < 11 && this.itemIndex !=7 && this.itemIndex !=8 && this.itemIndex !=9) 
+			// Items 7 to 9 pass only when OIndex is above 11. Other items always pass.
+			if((Oindex <= 11 && this.itemIndex !=7 && this.itemIndex !=8 && this.itemIndex !=9) 
 				|| Oindex >11){ 
 				
 				

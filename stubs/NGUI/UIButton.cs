@@ -1,0 +1,13 @@
+// Stand-in for NGUI 3's UIButton: holds the colour of its normal state. Nothing is drawn.
+using UnityEngine;
+
+public class UIButton : MonoBehaviour
+{
+	Color mDefaultColor = Color.white;
+
+	public Color defaultColor
+	{
+		get { return mDefaultColor; }
+		set { mDefaultColor = value; }
+	}
+}

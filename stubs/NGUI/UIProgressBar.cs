@@ -1,0 +1,13 @@
+// Stand-in for NGUI 3's UIProgressBar: holds a value clamped to 0..1(1 at first, like NGUI). Nothing is drawn.
+using UnityEngine;
+
+public class UIProgressBar : MonoBehaviour
+{
+	float mValue = 1f;
+
+	public float value
+	{
+		get { return mValue; }
+		set { mValue = Mathf.Clamp01(value); }
+	}
+}

@@ -1,0 +1,6 @@
+// Stand-in for NGUI 3's UISlider: a progress bar the player drags.
+using UnityEngine;
+
+public class UISlider : UIProgressBar
+{
+}
