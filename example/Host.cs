@@ -207,9 +207,14 @@ public class Host
 		foreach (UILabel l in UnityEngine.Object.FindObjectsOfType<UILabel>())
 			if (l.gameObject != msg && l.enabled && l.gameObject.activeInHierarchy && !string.IsNullOrEmpty(l.text))
 				sb.Append("  ").Append(l.name).Append(": ").Append(Plain(l.text)).Append('\n');
+		Camera cam = Camera.main;
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
-			if (t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
+		{
+			Vector3 p = cam.WorldToScreenPoint(t.transform.position);
+			bool onScreen = p.z > 0 && p.z < cam.farClipPlane && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+			if (onScreen && t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
 				sb.Append("  ").Append(t.name).Append(": ").Append(Plain(t.text)).Append('\n');
+		}
 		return sb.ToString();
 	}
 
