@@ -177,6 +177,8 @@ public class Scene
 		menu.awd = Add<UIToggle>("AWD", m[4].transform).gameObject;
 		menu.rwd = Add<UIToggle>("RWD", m[4].transform).gameObject;
 		menu.fwd = Add<UIToggle>("FWD", m[4].transform).gameObject;
+		foreach (GameObject t in new[] { menu.awd, menu.rwd, menu.fwd })
+			t.GetComponent<UIToggle>().group = 1; // the drive types are one radio group
 		menu.ABS = Add<UIToggle>("ABS", m[4].transform).gameObject;
 		menu.TCS = Add<UIToggle>("TCS", m[4].transform).gameObject;
 		menu.ESP = Add<UIToggle>("ESP", m[4].transform).gameObject;
