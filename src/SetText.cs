@@ -488,13 +488,13 @@ public class SetText : MonoBehaviour {
 			else {
 				// Both failures use the same NotEnoughMoney call. They differ only by
 				// OkButtonIndex: 4 for too little money, 0 for the OIndex rule.
-				Values.OkButtonIndex = 4;
+				Values.OkButtonIndex = 0;
 				MainC.NotEnoughMoney();
 			}
 		}
 			else {
 				
-				Values.OkButtonIndex = 0;
+				Values.OkButtonIndex = 4;
 				MainC.NotEnoughMoney();
 			}
 	}

@@ -133,13 +133,12 @@ public static class Values
 	public static int[] FriendId;
 	public static string[] FrinedName;
 
-	// by OkButtonIndex as the callers set it: SetText.update_label sets 0 when money is short, 4 for engines 7-9
 	private static string[] okTexts = {
-		"You do not have enough money to buy this item",
+		"This item can not be set on this car",
 		"You do not have enough money to buy this car",
 		"Your garage is full, sell a car first",
 		"You do not have enough money for this race",
-		"This item can not be set on this car",
+		"You do not have enough money to buy this item",
 		"Your car is too powerful for this race",
 		"You do not have enough money to restart the race",
 		"Your opponent has left the race",
