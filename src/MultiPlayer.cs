@@ -872,7 +872,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 	/// </summary>
 	public void CheckPlayerNumber()
 	{
-		if (PhotonNetwork.connected) {
+		if (PhotonNetwork.inRoom) {
 			if (!Values.RaceStarted || Values.menuIndex == 20) {
 				if (PhotonNetwork.room.playerCount < 2) {
 					PlayerLeft ();
