@@ -19,14 +19,15 @@ public abstract class OnlineGame : Game
 		PhotonTest.SendRpc(bobCar, value is int ? "SendValue" : "SendValueStr", value is int ? new object[] { variable, value } : new[] { variable, value, "Bob" });
 	}
 
-	// Bob joins the room with his car and sends its data (150 hp, id 2) as SetCar.SetStrToSend* write them.
+	// Bob joins the room with his car on the other lane and sends its data (150 hp, id 2) as SetCar.SetStrToSend* write them.
 	protected void BobJoins()
 	{
 		bob = PhotonTest.AddPlayer("Bob");
 		PhotonTest.JoinRoom(bob);
 		bobCar = PhotonTest.Instantiate(bob, "car" + Values.setCar.CarOrder[0], Vector3.zero, Quaternion.identity).GetComponent<PhotonView>();
 		Wait(0.1f);
-		PhotonTest.SendStream(bobCar, Vector3.zero, Quaternion.identity, 0f, 0f, 0f, 0f, 0f, false, false, false, false, Vector3.zero, 0, 900f);
+		Racing racing = Values.mainController.racing;
+		PhotonTest.SendStream(bobCar, Values.LeftRightPos == 1 ? racing.pos1 : racing.pos2, Quaternion.identity, 0f, 0f, 0f, 0f, 0f, false, false, false, false, Vector3.zero, 0, 900f);
 		BobSends(1, "150?5800?1100?200?4000?0.32?6500?RWD?2?1?1");
 		BobSends(8, "3");
 		BobSends(2, "0?0?1?1?1?1?1?1");
