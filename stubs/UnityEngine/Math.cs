@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		// Math.Round rounds half to even, as the engine does.
 		public static float Round(float f) => (float)Math.Round(f);
-		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public string name { get => GetName(); set => SetName(value); }
 		internal virtual string GetName() => objName;
 		internal virtual void SetName(string n) => objName = n;
-		public int GetInstanceID() => id;
 
 		static bool Dead(Object o) => (object)o == null || o.destroyed;
 		public static bool operator ==(Object a, Object b)
@@ -39,8 +38,6 @@ namespace UnityEngine
 			if (t > 0f) EngineLoop.AddTimer(null, null, null, t, -1f, obj);
 			else if (!EngineLoop.pending.Contains(obj)) EngineLoop.pending.Add(obj);
 		}
-		public static void DestroyImmediate(Object obj) { if (!Dead(obj)) EngineLoop.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object Instantiate(Object original) => EngineLoop.Clone(original, null, Quaternion.identity, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -204,10 +201,6 @@ namespace UnityEngine
 			EngineLoop.Advance(c);
 			if (!c.done) EngineLoop.coroutines.Add(c);
 			return c;
-		}
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this) c.done = true;
 		}
 	}
 }

@@ -91,16 +91,10 @@ namespace UnityEngine
 			base.width = width; base.height = height;
 			pixels = new Color[width * height];
 		}
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
-			return pixels[y * width + x];
-		}
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color;
 		}
-		public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
 		public void Apply() { }
 		internal override Object CloneAsset()
 		{
@@ -196,7 +190,6 @@ namespace UnityEngine
 	{
 		internal static int level;
 		public static float shadowDistance { get; set; }
-		public static int GetQualityLevel() => level;
 		public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Mathf.Clamp(index, 0, 5);
 	}

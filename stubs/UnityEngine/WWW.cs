@@ -14,7 +14,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string error { get; private set; }
-		public bool isDone => true;
 		public string text => Encoding.UTF8.GetString(bytes);
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
@@ -30,7 +29,6 @@ namespace UnityEngine
 			}
 			catch (Exception e) { error = e.InnerException != null ? e.InnerException.Message : e.Message; }
 		}
-		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
 		public void Dispose() { }
 	}
 
