@@ -426,7 +426,7 @@ public class Scene
 		return go;
 	}
 
-	// The prefabs: `car<N>` drivable cars, `<N>` shop display cars, `round` stands, `label` name labels.
+	// The prefabs: `car<N>` drivable cars, `<N>` shop display cars, `wheel<N>` rims, `round` stands, `label` name labels.
 	void BuildPrefabs(int[] models)
 	{
 		foreach (int model in models)
@@ -434,6 +434,8 @@ public class Scene
 			Prefab("car" + model, Car);
 			Prefab(model.ToString(), go => go.AddComponent<MeshRenderer>().material = NewMaterial(Color.gray));
 		}
+		for (int rim = 1; rim <= 20; rim++)
+			Prefab("wheel" + rim, go => go.AddComponent<MeshRenderer>());
 		Prefab("round", go => go.AddComponent<MeshRenderer>());
 		Prefab("label", go => go.AddComponent<TextMesh>());
 	}
