@@ -8,7 +8,7 @@ public class ChatControll : MonoBehaviour
 	public GameObject chatWindow; //the chat: its lines and its input
 	public UILabel chatLabel; //the last lines
 	public UIInput chatInput; //the line the player types
-	public int linesToShow = 4; //how many of the last lines are shown
+	const int linesToShow = 4; //how many of the last lines are shown
 
 	private List<string> lines = new List<string> ();
 

@@ -18,8 +18,8 @@ public class CreatTraffic : MonoBehaviour
 	public int current_tar_index; //the player's waypoint on current_target
 	public int car_number; //how many traffic cars pre_load_car creates
 	public Transform Pointer; //marks the point the player's car steers to
-	public int lookAhead = 3; //the player's car steers to the waypoint this far ahead
-	public int carGap = 15; //waypoints between two traffic cars
+	const int lookAhead = 3; //the player's car steers to the waypoint this far ahead
+	const int carGap = 15; //waypoints between two traffic cars
 
 	private MobileCarController MB; //the player's car
 	private List<GameObject> trafficCars = new List<GameObject> ();

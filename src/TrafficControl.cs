@@ -6,8 +6,8 @@ using UnityEngine;
 public class TrafficControl : MonoBehaviour
 {
 	public bool startInstansiate; //traffic runs
-	public float interval = 3f; //seconds between two traffic cars
-	public int ahead = 20; //waypoints ahead of the player's car where a traffic car appears
+	const float interval = 3f; //seconds between two traffic cars
+	const int ahead = 20; //waypoints ahead of the player's car where a traffic car appears
 
 	private float timer;
 	private CreatTraffic CT;
