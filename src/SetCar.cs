@@ -90,11 +90,12 @@ public class SetCar : MonoBehaviour
 	}
 
 	/**with no car fills Values with the model's figures for display; with a car gives the car the model's stock
-	 * figures; model -1 copies the player's car onto the car*/
+	 * figures; model -1 gives it the player's model with the tuning saved for the current slot*/
 	public void setCarValues (int model, GameObject car = null)
 	{
 		if (model == -1) {
-			CopyCar (Values.car, car);
+			setCarValues (CarOrder [PlayerPrefs.GetInt ("OIndex" + Values.CurrentCarIndex, 0)], car);
+			LoadCarValues (car, Values.CurrentCarIndex);
 			return;
 		}
 		CarData c = catalogue [model];
@@ -151,45 +152,6 @@ public class SetCar : MonoBehaviour
 		a.brakeFrictionTorque = 1500;
 	}
 
-	void CopyCar (GameObject from, GameObject to)
-	{
-		Drivetrain d1 = from.GetComponent<Drivetrain> ();
-		Drivetrain d2 = to.GetComponent<Drivetrain> ();
-		d2.maxPower = d1.maxPower;
-		d2.originalMaxPower = d1.originalMaxPower;
-		d2.maxPowerRPM = d1.maxPowerRPM;
-		d2.maxTorque = d1.maxTorque;
-		d2.maxTorqueRPM = d1.maxTorqueRPM;
-		d2.maxRPM = d1.maxRPM;
-		int gears = from.GetComponent<MobileCarController> ().maxGear;
-		d2.gearRatios = new float[gears + 2];
-		System.Array.Copy (d1.gearRatios, d2.gearRatios, Mathf.Min (d1.gearRatios.Length, gears + 2));
-		d2.finalDriveRatio = d1.finalDriveRatio;
-		d2.shiftTime = d1.shiftTime;
-		d2.EngineMass = d1.EngineMass;
-		d2.externalMultiplier = d1.externalMultiplier;
-		to.GetComponent<Rigidbody> ().mass = from.GetComponent<Rigidbody> ().mass;
-		to.GetComponent<AerodynamicResistance> ().Cx = from.GetComponent<AerodynamicResistance> ().Cx;
-		CopyAxle (from.GetComponent<Axles> ().frontAxle, to.GetComponent<Axles> ().frontAxle);
-		CopyAxle (from.GetComponent<Axles> ().rearAxle, to.GetComponent<Axles> ().rearAxle);
-		to.GetComponent<MobileCarController> ().maxGear = gears;
-		to.GetComponent<MobileCarController> ().isManual = from.GetComponent<MobileCarController> ().isManual;
-		d2.SetTransmission (d1.transmission);
-		d2.CalcIdleThrottle ();
-		d2.CalcClutchTorque ();
-		to.GetComponent<CarDynamics> ().SetWheelsParams ();
-	}
-
-	void CopyAxle (Axle from, Axle to)
-	{
-		to.suspensionTravel = from.suspensionTravel;
-		to.suspensionRate = from.suspensionRate;
-		to.camber = from.camber;
-		to.forwardGripFactor = from.forwardGripFactor;
-		to.sidewaysGripFactor = from.sidewaysGripFactor;
-		to.brakeFrictionTorque = from.brakeFrictionTorque;
-	}
-
 	/**the player's car of the current slot: a new "car"+model, or with useCurrent the networked Values.car,
 	 * with the slot's saved tuning and colours*/
 	public GameObject initilize (int model, bool useCurrent)
@@ -218,6 +180,9 @@ public class SetCar : MonoBehaviour
 		// room for the 8 gears of the gearbox menu; unused gears stay 0
 		System.Array.Resize (ref car.GetComponent<Drivetrain> ().gearRatios, 10);
 		LoadCarValues (car, slot);
+		bl.CarMaterial.color = LoadColor ("CarColor" + slot, bl.CarMaterial.color);
+		bl.CarMaterial.SetColor ("_ReflectColor", LoadColor ("ReflectColor" + slot, bl.CarMaterial.GetColor ("_ReflectColor")));
+		bl.WheelMaterial.color = LoadColor ("WheelColor" + slot, bl.WheelMaterial.color);
 		return car;
 	}
 
@@ -235,7 +200,6 @@ public class SetCar : MonoBehaviour
 		MobileCarController mb = car.GetComponent<MobileCarController> ();
 		Axles axles = car.GetComponent<Axles> ();
 		Rigidbody rb = car.GetComponent<Rigidbody> ();
-		BrakeLights bl = car.GetComponent<BrakeLights> ();
 		dr.maxPower = PlayerPrefs.GetFloat ("maxPower" + slot, dr.maxPower);
 		dr.maxTorque = PlayerPrefs.GetFloat ("maxTorque" + slot, dr.maxTorque);
 		dr.maxPowerRPM = PlayerPrefs.GetFloat ("maxPowerRPM" + slot, dr.maxPowerRPM);
@@ -273,9 +237,6 @@ public class SetCar : MonoBehaviour
 		Vector3 cog = rb.centerOfMass;
 		cog.z = PlayerPrefs.GetFloat ("Cog" + slot, cog.z);
 		rb.centerOfMass = cog;
-		bl.CarMaterial.color = LoadColor ("CarColor" + slot, bl.CarMaterial.color);
-		bl.CarMaterial.SetColor ("_ReflectColor", LoadColor ("ReflectColor" + slot, bl.CarMaterial.GetColor ("_ReflectColor")));
-		bl.WheelMaterial.color = LoadColor ("WheelColor" + slot, bl.WheelMaterial.color);
 		dr.SetTransmission (dr.transmission);
 		dr.externalMultiplier = dr.maxPower / dr.originalMaxPower;
 		dr.CalcIdleThrottle ();
