@@ -17,8 +17,9 @@ public class Host
 	public static Host Start(string prefsFile = null)
 	{
 		Host host = new Host();
-		// the device's locale
+		// the device's locale: en-US with two decimal digits
 		System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("en-US");
+		System.Globalization.CultureInfo.DefaultThreadCurrentCulture.NumberFormat.NumberDecimalDigits = 2;
 		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
 		host.server = HighScoreServer.Start();
 		EngineLoop.Reset();

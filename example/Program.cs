@@ -19,7 +19,16 @@ public static class Program
 			if (line.Length == 0 || line.StartsWith("#"))
 				continue;
 			Console.WriteLine("> " + line);
-			bool more = host.Execute(line);
+			bool more = true;
+			try
+			{
+				more = host.Execute(line);
+			}
+			catch (Exception e)
+			{
+				// as the engine logs a script's exception and goes on
+				Console.Error.WriteLine("error: " + line + ": " + e.GetBaseException().GetType().Name + ": " + e.GetBaseException().Message);
+			}
 			Console.WriteLine(host.State());
 			if (!more)
 				break;

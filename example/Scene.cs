@@ -3,6 +3,7 @@
 // the city loop, and the prefabs Resources.Load asks for (plain boxes, no art). Only fields some code reads.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CompleteProject;
 using UnityEngine;
 using UnityStandardAssets.CinematicEffects;
@@ -280,6 +281,7 @@ public class Scene
 		online.inputGO = new GameObject[inputs.Length];
 		for (int i = 0; i < inputs.Length; i++)
 			online.inputGO[i] = i == (int)Values.textInOnLineRaceGO.rwl_progress ? Add<UIProgressBar>(inputs[i], m[19].transform).gameObject : Label(inputs[i], m[19].transform).gameObject;
+		main.MoneyLabel = main.MoneyLabel.Concat(new[] { online.inputGO[(int)Values.textInOnLineRaceGO.mony_str] }).ToArray();
 		online.sprites = new GameObject[4];
 		for (int i = 0; i < 4; i++)
 			online.sprites[i] = Add<UISprite>(i.ToString(), m[19].transform).gameObject;
@@ -431,7 +433,7 @@ public class Scene
 	{
 		foreach (int model in models)
 		{
-			Prefab("car" + model, Car);
+			Prefab("car" + model, go => { Car(go); main.setcar.setCarValues(model, go); });
 			Prefab(model.ToString(), go => go.AddComponent<MeshRenderer>().material = NewMaterial(Color.gray));
 		}
 		for (int rim = 1; rim <= 20; rim++)

@@ -68,6 +68,7 @@ public class FriendsTests : OnlineGame
 		Do("RaceMenu", "MultiPlayer");
 		Assert.True(WaitFor(() => Values.money == 2720, 2));
 		Assert.Equal(2720, PlayerPrefs.GetInt("money"));
+		Assert.Contains("onlineMoney: $2720", Screen);
 
 		Do("quit");
 		Assert.True(WaitFor(() => host.server.ScoresOf("Ann") != null, 2));

@@ -75,6 +75,7 @@ public class OnlineRaceTests : OnlineGame
 		Assert.True(Sent("SendValueStr", 1, "110?5800?1050?150?4000?0.34?6500?FWD?2?1?1"));
 		Assert.Contains("label(Clone): Bob |  | 150hp | 200Nm", Screen);
 		Assert.Contains("150(5800) HP 110(5800)", Screen);
+		Assert.Contains("5   Gears   5", Screen);
 		Race();
 		Assert.True(Sent("SendValueStr", 0));
 		Assert.Contains("onlineResult: + $220 | #1 | Ann VS Bob", Screen);
