@@ -7,27 +7,27 @@ public class TweenAlpha : MonoBehaviour
 	public float from = 1f;
 	public float to = 1f;
 	public float duration = 1f;
-	float mFactor;
-	bool mForward = true;
+	float progress;
+	bool forward = true;
 
 	public void ResetToBeginning()
 	{
-		mFactor = mForward ? 0f : 1f;
+		progress = forward ? 0f : 1f;
 		Sample();
 	}
 
 	public void Play(bool forward)
 	{
-		mForward = forward;
+		this.forward = forward;
 		enabled = true;
 	}
 
 	void Update()
 	{
 		float step = duration > 0f ? Time.unscaledDeltaTime / duration : 1f;
-		mFactor = Mathf.Clamp01(mFactor + (mForward ? step : -step));
+		progress = Mathf.Clamp01(progress + (forward ? step : -step));
 		Sample();
-		if (mFactor == (mForward ? 1f : 0f))
+		if (progress == (forward ? 1f : 0f))
 			enabled = false;
 	}
 
@@ -35,6 +35,6 @@ public class TweenAlpha : MonoBehaviour
 	{
 		UIWidget w = GetComponent<UIWidget>();
 		if (w != null)
-			w.alpha = Mathf.Lerp(from, to, mFactor);
+			w.alpha = Mathf.Lerp(from, to, progress);
 	}
 }

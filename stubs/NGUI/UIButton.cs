@@ -3,11 +3,11 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-	Color mDefaultColor = Color.white;
+	Color normal = Color.white;
 
 	public Color defaultColor
 	{
-		get { return mDefaultColor; }
-		set { mDefaultColor = value; }
+		get { return normal; }
+		set { normal = value; }
 	}
 }

@@ -3,11 +3,11 @@ using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-	string mValue = "";
+	string typed = "";
 
 	public string value
 	{
-		get { return mValue; }
-		set { mValue = value ?? ""; }
+		get { return typed; }
+		set { typed = value ?? ""; }
 	}
 }

@@ -3,18 +3,18 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-	string mText = "";
-	int mFontSize = 16;
+	string content = "";
+	int size = 16;
 
 	public string text
 	{
-		get { return mText; }
-		set { mText = value ?? ""; }
+		get { return content; }
+		set { content = value ?? ""; }
 	}
 
 	public int fontSize
 	{
-		get { return mFontSize; }
-		set { mFontSize = value; }
+		get { return size; }
+		set { size = value; }
 	}
 }

@@ -3,11 +3,11 @@ using UnityEngine;
 
 public class UIProgressBar : MonoBehaviour
 {
-	float mValue = 1f;
+	float fill = 1f;
 
 	public float value
 	{
-		get { return mValue; }
-		set { mValue = Mathf.Clamp01(value); }
+		get { return fill; }
+		set { fill = Mathf.Clamp01(value); }
 	}
 }

@@ -6,15 +6,15 @@ public class UIToggle : MonoBehaviour
 {
 	public bool startsActive;
 	public int group;
-	bool mIsActive;
-	bool mStarted;
+	bool ticked;
+	bool begun;
 
 	public bool value
 	{
-		get { return mStarted ? mIsActive : startsActive; }
+		get { return begun ? ticked : startsActive; }
 		set
 		{
-			if (mStarted) mIsActive = value; else startsActive = value;
+			if (begun) ticked = value; else startsActive = value;
 			if (value && group != 0)
 				foreach (UIToggle t in FindObjectsOfType<UIToggle>())
 					if (t != this && t.group == group) t.value = false;
@@ -23,7 +23,7 @@ public class UIToggle : MonoBehaviour
 
 	void Start()
 	{
-		mIsActive = startsActive;
-		mStarted = true;
+		ticked = startsActive;
+		begun = true;
 	}
 }

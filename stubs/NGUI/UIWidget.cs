@@ -1,19 +1,19 @@
-// Stand-in for NGUI 3's UIWidget: the base of labels and sprites, holding their colour and alpha. Nothing is drawn.
+// Stand-in for NGUI 3's UIWidget: the base of labels and sprites, holding their tint and alpha. Nothing is drawn.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
-	Color mColor = Color.white;
+	Color tint = Color.white;
 
 	public Color color
 	{
-		get { return mColor; }
-		set { mColor = value; }
+		get { return tint; }
+		set { tint = value; }
 	}
 
 	public float alpha
 	{
-		get { return mColor.a; }
-		set { mColor.a = value; }
+		get { return tint.a; }
+		set { tint.a = value; }
 	}
 }

@@ -113,7 +113,7 @@ public class PhotonStream
 	public void SendNext(object obj)
 	{
 		if (!write)
-			throw new InvalidOperationException("Error: you cannot write/send to a stream that you are reading!");
+			throw new InvalidOperationException("SendNext on a stream that is being read");
 		data.Add(obj);
 	}
 
@@ -123,8 +123,6 @@ public class PhotonStream
 			throw new InvalidOperationException("Error: you cannot read this stream that you are writing!");
 		return data[current++];
 	}
-
-	internal object[] Values() { return data.GetRange(3, data.Count - 3).ToArray(); }
 }
 
 public struct PhotonMessageInfo

@@ -37,7 +37,7 @@ public static class PhotonNetwork
 	public static bool ConnectUsingSettings(string gameVersion)
 	{
 		if (state != State.Disconnected) {
-			Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while disconnected. Current state: " + state);
+			Debug.LogWarning("ConnectUsingSettings: already connected or on the way (" + state + ")");
 			return false;
 		}
 		state = State.Connecting;
@@ -66,7 +66,7 @@ public static class PhotonNetwork
 		RoomOptions o = roomOptions ?? new RoomOptions();
 		Send(() => {
 			if (Find(roomName) != null) {
-				Failed("OnPhotonCreateRoomFailed", 32766, "A game with the specified id already exist.");
+				Failed("OnPhotonCreateRoomFailed");
 				return;
 			}
 			Room r = new Room(roomName, o.maxPlayers, o.IsVisible);
@@ -83,9 +83,9 @@ public static class PhotonNetwork
 		Send(() => {
 			Room r = Find(roomName);
 			if (r == null)
-				Failed("OnPhotonJoinRoomFailed", 32758, "Game does not exist");
+				Failed("OnPhotonJoinRoomFailed");
 			else if (r.full)
-				Failed("OnPhotonJoinRoomFailed", 32765, "Game full");
+				Failed("OnPhotonJoinRoomFailed");
 			else
 				Joined(r, false);
 		});
@@ -101,7 +101,7 @@ public static class PhotonNetwork
 		Send(() => {
 			Room r = rooms.Find(x => x.visible && !x.full && anyProps && (expectedMaxPlayers == 0 || x.maxPlayers == expectedMaxPlayers));
 			if (r == null)
-				Failed("OnPhotonRandomJoinFailed", 32760, "No match found");
+				Failed("OnPhotonRandomJoinFailed");
 			else
 				Joined(r, false);
 		});
@@ -142,7 +142,7 @@ public static class PhotonNetwork
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group)
 	{
 		if (!inRoom) {
-			Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Client should be in a room. Current connectionStateDetailed: " + state);
+			Debug.LogError("PhotonNetwork.Instantiate " + prefabName + ": not in a room (" + state + ")");
 			return null;
 		}
 		return Spawn(local, prefabName, position, rotation);
@@ -153,7 +153,7 @@ public static class PhotonNetwork
 	{
 		GameObject prefab = Resources.Load(prefabName) as GameObject;
 		if (prefab == null) {
-			Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder (and not in a subfolder)");
+			Debug.LogError("PhotonNetwork.Instantiate: no prefab " + prefabName + " among the resources");
 			return null;
 		}
 		PhotonView view = null;
@@ -176,7 +176,7 @@ public static class PhotonNetwork
 	internal static void RPC(PhotonView view, string methodName, PhotonTargets target, object[] parameters)
 	{
 		if (current == null) {
-			Debug.LogWarning("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
+			Debug.LogWarning("RPC " + methodName + " not sent: not in a room");
 			return;
 		}
 		sent.Add(new PhotonTest.Rpc { view = view, method = methodName, target = target, args = parameters });
@@ -272,10 +272,10 @@ public static class PhotonNetwork
 		EngineLoop.Broadcast("OnJoinedRoom");
 	}
 
-	static void Failed(string callback, short code, string message)
+	static void Failed(string callback)
 	{
 		state = stateBeforeJoin;
-		EngineLoop.Broadcast(callback, new object[] { new object[] { code, message } });
+		EngineLoop.Broadcast(callback);
 	}
 
 	// PUN cleans up on leaving: every object instantiated over the network is destroyed

@@ -89,12 +89,4 @@ public static class PhotonTest
 		PhotonNetwork.sent.Clear();
 		return r;
 	}
-
-	// what the local client's OnPhotonSerializeView would send for that view now
-	public static object[] Serialize(PhotonView view)
-	{
-		PhotonStream s = new PhotonStream(true, view, null);
-		PhotonNetwork.Serialize(view, s, PhotonNetwork.player);
-		return s.Values();
-	}
 }

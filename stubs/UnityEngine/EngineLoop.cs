@@ -41,8 +41,6 @@ namespace UnityEngine
 		public static bool Loading { get; set; }
 		public static TextWriter Log { get; set; } = TextWriter.Null;
 		public static string PrefsFile { get => PlayerPrefs.file; set => PlayerPrefs.Open(value); }
-		public static Vector3 MousePosition { get => Input.mousePosition; set => Input.mousePosition = value; }
-		public static Vector3 Acceleration { get => Input.acceleration; set => Input.acceleration = value; }
 
 		public static void Reset(bool keepPrefs = false)
 		{
@@ -55,8 +53,7 @@ namespace UnityEngine
 			Time.time = 0; Time.deltaTime = (float)Frame; Time.unscaledDeltaTime = 0; Time.realtimeSinceStartup = 0;
 			Time.timeScale = 1; Time.fixedDeltaTime = (float)Frame; Time.frameCount = 0;
 			Screen.width = 1280; Screen.height = 720;
-			Input.current = new Touch[0]; Input.down.Clear(); Input.pendingDown.Clear();
-			Input.mousePosition = Vector3.zero; Input.acceleration = Vector3.zero;
+			Input.current = new Touch[0];
 			Camera.cached = null;
 			Physics.ignored.Clear(); Physics.overlaps.Clear();
 			Random.rng = new System.Random(0);
@@ -168,8 +165,6 @@ namespace UnityEngine
 			if (f != null) f.releasing = true;
 		}
 
-		public static void MouseDown(int button) => Input.pendingDown.Add(button);
-
 		static void UpdateInput()
 		{
 			fingers.RemoveAll(f => f.ended);
@@ -184,9 +179,6 @@ namespace UnityEngine
 				f.last = f.pos;
 			}
 			Input.current = list.ToArray();
-			Input.down.Clear();
-			Input.down.UnionWith(Input.pendingDown);
-			Input.pendingDown.Clear();
 		}
 
 		// ---- messages ----
@@ -329,7 +321,7 @@ namespace UnityEngine
 				g.transform.SetParent(null, false);
 				objects.Remove(g);
 			}
-			else if (o is Transform) Debug.LogError("Can't destroy Transform component of '" + o.name + "'.");
+			else if (o is Transform) Debug.LogError("Destroy: the Transform of " + o.name + " goes only with its GameObject");
 			else if (o is Component c)
 			{
 				Kill(c);
@@ -349,7 +341,7 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original, Vector3? position, Quaternion rotation, Action<GameObject> beforeAwake)
 		{
-			if ((object)original == null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
+			if ((object)original == null || original.destroyed) throw new ArgumentException("Instantiate: the original is null or destroyed");
 			if (!(original is GameObject) && !(original is Component))
 			{
 				Object a = original.CloneAsset();

@@ -181,13 +181,11 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			MethodInfo m = EngineLoop.FindMethod(GetType(), methodName, 0);
-			if (m == null) Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
+			if (m == null) Debug.LogError("Invoke: " + GetType().Name + " has no method " + methodName + " without parameters");
 			else EngineLoop.AddTimer(this, methodName, m, time, repeatRate, null);
 		}
 		public void CancelInvoke() => EngineLoop.timers.RemoveAll(t => t.target == this);
 		public void CancelInvoke(string methodName) => EngineLoop.timers.RemoveAll(t => t.target == this && t.name == methodName);
-		public bool IsInvoking() => EngineLoop.timers.Any(t => t.target == this);
-		public bool IsInvoking(string methodName) => EngineLoop.timers.Any(t => t.target == this && t.name == methodName);
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

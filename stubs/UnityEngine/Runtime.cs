@@ -108,12 +108,11 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static Touch[] current = new Touch[0];
-		internal static readonly HashSet<int> down = new HashSet<int>(), pendingDown = new HashSet<int>();
 		public static int touchCount => current.Length;
 		public static Touch[] touches => (Touch[])current.Clone();
 		public static Touch GetTouch(int index) => current[index];
-		public static Vector3 mousePosition { get; internal set; }
-		public static bool GetMouseButtonDown(int button) => down.Contains(button);
-		public static Vector3 acceleration { get; internal set; }
+		public static Vector3 mousePosition => Vector3.zero;
+		public static bool GetMouseButtonDown(int button) => false;
+		public static Vector3 acceleration => Vector3.zero;
 	}
 }
