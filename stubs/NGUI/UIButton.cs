@@ -3,11 +3,5 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-	Color normal = Color.white;
-
-	public Color defaultColor
-	{
-		get { return normal; }
-		set { normal = value; }
-	}
+	public Color defaultColor { get; set; } = Color.white;
 }

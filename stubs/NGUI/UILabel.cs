@@ -4,7 +4,6 @@ using UnityEngine;
 public class UILabel : UIWidget
 {
 	string content = "";
-	int size = 16;
 
 	public string text
 	{
@@ -12,9 +11,5 @@ public class UILabel : UIWidget
 		set { content = value ?? ""; }
 	}
 
-	public int fontSize
-	{
-		get { return size; }
-		set { size = value; }
-	}
+	public int fontSize { get; set; } = 16;
 }
