@@ -120,7 +120,7 @@ public class PhotonStream
 	public object ReceiveNext()
 	{
 		if (write)
-			throw new InvalidOperationException("Error: you cannot read this stream that you are writing!");
+			throw new InvalidOperationException("ReceiveNext on a stream that is being written");
 		return data[current++];
 	}
 }

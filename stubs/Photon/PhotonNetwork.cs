@@ -112,7 +112,7 @@ public static class PhotonNetwork
 	public static bool LeaveRoom()
 	{
 		if (state != State.Room) {
-			Debug.LogWarning("PhotonNetwork.LeaveRoom() failed: not in a room.");
+			Debug.LogWarning("LeaveRoom: not in a room");
 			return false;
 		}
 		state = State.Leaving;
@@ -183,7 +183,7 @@ public static class PhotonNetwork
 		bool here = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.AllViaServer
 			|| target == PhotonTargets.AllBufferedViaServer || (target == PhotonTargets.MasterClient && isMasterClient);
 		if (here && !ExecuteRpc(view, methodName, parameters))
-			Debug.LogError("PhotonView with ID " + view.viewID + " has no method \"" + methodName + "\" marked with the [PunRPC] property that takes " + parameters.Length + " argument(s)");
+			Debug.LogError("RPC " + methodName + ": view " + view.viewID + " has no [PunRPC] method for " + parameters.Length + " argument(s)");
 	}
 
 	// runs every [PunRPC] method of that name and fitting parameters on the view's object
@@ -246,7 +246,7 @@ public static class PhotonNetwork
 	static bool StartJoin(string op)
 	{
 		if (state != State.Master && state != State.Lobby) {
-			Debug.LogError(op + " failed. Client is not on the Master Server or not yet ready to call operations. Current state: " + state);
+			Debug.LogError(op + ": not on the master server or not ready (" + state + ")");
 			return false;
 		}
 		stateBeforeJoin = state;

@@ -44,16 +44,16 @@ namespace UnityEngine.Purchasing
 
 	public class ProductCollection
 	{
-		readonly List<Product> mProducts;
+		readonly List<Product> products;
 
 		internal ProductCollection(List<Product> products)
 		{
-			mProducts = products;
+			this.products = products;
 		}
 
 		public Product WithID(string id)
 		{
-			foreach (Product p in mProducts)
+			foreach (Product p in products)
 				if (p.definition.id == id)
 					return p;
 			return null;

@@ -87,11 +87,11 @@ namespace UnityEngine.Purchasing
 
 	class StoreController : IStoreController
 	{
-		readonly IStoreListener mListener;
+		readonly IStoreListener listener;
 
 		internal StoreController(IStoreListener listener, ProductCollection products)
 		{
-			mListener = listener;
+			this.listener = listener;
 			this.products = products;
 		}
 
@@ -100,7 +100,7 @@ namespace UnityEngine.Purchasing
 		// No payment is ever taken here: the purchase is answered unpaid.
 		public void InitiatePurchase(Product product)
 		{
-			mListener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+			listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
 		}
 	}
 

@@ -192,7 +192,7 @@ namespace UnityEngine
 			var c = new Coroutine { owner = this, routine = routine };
 			if (!gameObject.live)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("StartCoroutine: " + name + " is inactive");
 				c.done = true;
 				return c;
 			}
