@@ -178,8 +178,7 @@ using UnityEngine;
 						// the new text.
 						Destroy (Message.GetComponent<TypewriterEffect> ());
 					}
-					Message.AddComponent<TypewriterEffect> ();
-					TypewriterEffect type = Message.GetComponent<TypewriterEffect> ();
+					TypewriterEffect type = Message.AddComponent<TypewriterEffect> ();
 					type.charsPerSecond = effectSpeed;
 				}
 				label.fontSize = Fsize;

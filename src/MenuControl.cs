@@ -356,11 +356,11 @@ public class MenuControl : MonoBehaviour {
 			sBars[3].GetComponent<UIScrollBar>().value = axles.rearAxle.suspensionRate / 80000;
 			sLabels[3].GetComponent<UILabel>().text = axles.rearAxle.suspensionRate .ToString("F2");
 			
-			sBars[4].GetComponent<UIScrollBar>().value = axles.frontAxle.camber / 15;
-			sLabels[4].GetComponent<UILabel>().text = axles.frontAxle.camber .ToString("F2");
+			sBars[4].GetComponent<UIScrollBar>().value = -axles.frontAxle.camber / 15;
+			sLabels[4].GetComponent<UILabel>().text = Mathf.Abs (axles.frontAxle.camber).ToString("F2");
 			
-			sBars[5].GetComponent<UIScrollBar>().value = axles.rearAxle.camber / 15;
-			sLabels[5].GetComponent<UILabel>().text = axles.rearAxle.camber .ToString("F2");
+			sBars[5].GetComponent<UIScrollBar>().value = -axles.rearAxle.camber / 15;
+			sLabels[5].GetComponent<UILabel>().text = Mathf.Abs (axles.rearAxle.camber).ToString("F2");
 			carDynamics.SetWheelsParams ();
 		} 
 	}

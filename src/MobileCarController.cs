@@ -628,12 +628,12 @@ public class MobileCarController : CarController {
 
 				Touch t = Input.GetTouch (i);
 				// Once a touch grabs the shifter it keeps control, even outside the shifter area.
-				// It is tracked by its index in the touch list, not by finger id.
-				if ((t.phase != TouchPhase.Ended && shifter != null && shifter.HitTest (t.position)) || (isTouching && i == i_shift)) {
+				// It is tracked by its finger id, like the analog knob.
+				if ((t.phase != TouchPhase.Ended && shifter != null && shifter.HitTest (t.position)) || (isTouching && t.fingerId == i_shift)) {
 					if (isManual) {	
 						move_x = Input.GetTouch (i).position.x / Screen.width;
 						move_y = Input.GetTouch (i).position.y / Screen.height;
-						i_shift = i;
+						i_shift = t.fingerId;
 						isTouching = true;
 
 
@@ -715,7 +715,7 @@ public class MobileCarController : CarController {
 					
 					}
 				}
-				if ((t.phase == TouchPhase.Ended && i == i_shift) || touchCount == 0) {
+				if (((t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) && t.fingerId == i_shift) || touchCount == 0) {
 					isTouching = false;
 					clutch_pressed = false;
 				}
@@ -882,7 +882,7 @@ public class MobileCarController : CarController {
 
 
 
-		 if (other.name == "water") {
+		 if (other.name == "water" && Values.car == gameObject) {
 
 					Values.StringMessage="After the shower...";
 					mainC.SetMessage (4, Color.green, 30, true, 40);

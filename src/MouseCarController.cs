@@ -110,6 +110,8 @@ public class MouseCarController : CarController {
 			lookahead = 1;
 			if	(isRacingCar) 
 				lookahead = 3;
+			// The waypoint steered to stays on the path near either end.
+			lookahead = Mathf.Min (lookahead, sign > 0 ? targets.Length - 1 - current_tar_index : current_tar_index);
 			Vector3 localTarget;
 			if (sign > 0)
 				localTarget = transform.InverseTransformPoint(new Vector3(targets[current_tar_index+sign*lookahead].x,
@@ -203,8 +205,11 @@ public class MouseCarController : CarController {
 			else
 			if (other.name=="t4")
 				current_tar_index=1;
+			else
+				return;
 			
-			// Drifter markers resolve to 1, 2, 3 and 0 after this decrement.
+			// Drifter markers resolve to 1, 2, 3 and 0 after this decrement; other triggers leave
+			// the index alone.
 			current_tar_index--;
 		}
 	}

@@ -12,6 +12,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 	private ChatControll chatControll;
 	public GameObject[] negotiotions;
 	public bool isNegotiationg;
+	private bool isNegotiatedRace; //the room was joined for a negotiated race, whose stake is already agreed
 	public GameObject[] plrs;
 	private MainController mainController ;
 	private CreatTraffic CT;
@@ -448,7 +449,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 
 				}
 			}
-			if (Input.GetMouseButtonDown (0)) {
+			else if (Input.GetMouseButtonDown (0)) {
 				RaycastHit hit;
 				Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 
@@ -492,6 +493,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 	void OnJoinedRoom ()
 	{
 		int id = 0;
+		isNegotiatedRace = Values.isInvitationGame;
 		if (Values.isInvitationGame) {
 			if (Values.isMasterInvitation) {
 				if (Values.car) {
@@ -823,9 +825,11 @@ public class MultiPlayer: Photon.PunBehaviour {
 			LoadMultiRace ();
 			Values.isCarPropertyReceived = false;
 			PhotonNetwork.room.visible = false;
-			Values.MoneyIfWin = Values.GetPowerOfCar (Values.car2);
+			if (!isNegotiatedRace) {
+				Values.MoneyIfWin = Values.GetPowerOfCar (Values.car2);
 
-			Values.MoneyIfLose = Values.GetPowerOfCar (Values.car) / 2;
+				Values.MoneyIfLose = Values.GetPowerOfCar (Values.car) / 2;
+			}
 			hsControll.SetPlayerCurrentRoom("-");
 			Values.mainController.CC.SetAlpha (1);
 			print ("car properties received");

@@ -140,6 +140,7 @@ public class OnLineRaceMenu : MonoBehaviour
         GameObject g1 = new GameObject();
         g1.name = 0 + "";
         setSprite(g1);
+        Destroy(g1);
     }
 
     public void CreateRacing()

@@ -1012,33 +1012,29 @@ public class Racing : MonoBehaviour
 
     public void PostTheBestOnline()
     {
-        float num = 0f;
-        float num2 = 0f;
-        float num3 = 0f;
-        float num4 = 0f;
         // Lower times count as better, and a value of 0 means not measured and is never saved. A
         // missing key counts as no record yet.
         if (timeTo100 != 0f && (PlayerPrefs.GetFloat("best0_100") >= timeTo100 || !PlayerPrefs.HasKey("best0_100")))
         {
             PlayerPrefs.SetFloat("best0_100", timeTo100);
-            num = timeTo100;
+            Values.toPostTime100 = timeTo100;
         }
         // A 100–200 time of 3 s or less is never stored as a best.
         if (timeTo200 != 0f && (PlayerPrefs.GetFloat("best100_200") >= timeTo200 || !PlayerPrefs.HasKey("best100_200")) && timeTo200 > 3f)
         {
             PlayerPrefs.SetFloat("best100_200", timeTo200);
-            num2 = timeTo200;
+            Values.toPostTime200 = timeTo200;
         }
         if (timeTo500 != 0f && (PlayerPrefs.GetFloat("best500m") >= timeTo500 || !PlayerPrefs.HasKey("best500m")))
         {
             PlayerPrefs.SetFloat("best500m", timeTo500);
-            num3 = timeTo500;
+            Values.toPostTime500 = timeTo500;
         }
         // For top speed higher is better; a tie still overwrites the record.
         if (maxSpeed1 != 0f && (PlayerPrefs.GetFloat("bestSpeed") <= maxSpeed1 || !PlayerPrefs.HasKey("bestSpeed")))
         {
             PlayerPrefs.SetFloat("bestSpeed", maxSpeed1);
-            num4 = maxSpeed1;
+            Values.toPostMaxSpeed = maxSpeed1;
         }
     }
 

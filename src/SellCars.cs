@@ -101,7 +101,8 @@ public class SellCars : MonoBehaviour {
 			}
 			
 			
-	   		// While a drag is active, the car's yaw follows the camera drag angle directly.
+	   		// While a drag is active, the car's yaw follows the camera drag angle from where the
+			// drag began.
 	   		if (Input.touchCount>0 && cc.isbegan)
 			{
 				
@@ -112,7 +113,7 @@ public class SellCars : MonoBehaviour {
 					diff=cc.xAngle+eAng.y;	
 				}	
 				
-				eAng.y=-cc.xAngle;
+				eAng.y=diff-cc.xAngle;
 				carsForSell[currentCarIndexToShow].transform.eulerAngles=eAng;
 				
 						
@@ -127,6 +128,7 @@ public class SellCars : MonoBehaviour {
 		// Saved by BuyCar, so the browser reopens on the last car bought.
 		int lastCarIndexToShow= PlayerPrefs.GetInt("lastCarSellCar",0); 
 		
+		currentCarIndexToShow=lastCarIndexToShow;
 		hideButtons();
 		if (lastCarIndexToShow+1==CarsNumber)
 		{	

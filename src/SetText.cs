@@ -130,7 +130,7 @@ public class SetText : MonoBehaviour {
 			string hp2= ((int)trans_2.maxPower).ToString();
 			hpRev = drivetrain.maxPowerRPM.ToString();
 			string hpRev2= trans_2.maxPowerRPM.ToString();
-			mass = (rigidbody.mass +drivetrain.EngineMass).ToString ();
+			mass = rigidbody.mass.ToString ();
 			string mass2 = Values.car2.GetComponent<Rigidbody>().mass.ToString ();
 			torque = ((int)drivetrain.maxTorque).ToString();
 			string torque2 =trans_2.maxTorque.ToString();
@@ -526,7 +526,8 @@ public class SetText : MonoBehaviour {
 			string c_FrontGrip = chooseColor (FGInput,FrontGrip);
 			string c_brake = chooseColor ( brakeInput,brakeTorque);
 			string c_RearGrip = chooseColor (RGInput,RearGrip);
-			string ISmanual = " (AUTO)"; if(IsManualInput == 1f){ISmanual = " (Manual)";}
+			// A gearbox item previews its own mode; any other item shows the car's.
+			string ISmanual = " (AUTO)"; if(gearsInput != 0f ? IsManualInput == 1f : Values.car.GetComponent<MobileCarController>().isManual){ISmanual = " (Manual)";}
 			string c_gears = chooseColor (gearsInput,gears) + green + " "+ ISmanual +end_color;  
 			string c_Cd = chooseColor (CdInput,Cd);
 			string c_shiftTime = chooseColor (shiftTimeInput,shiftTime);
@@ -625,8 +626,7 @@ public class SetText : MonoBehaviour {
 		if(!updateResalt){
 			if(GetComponent<TypewriterEffect>())
 				Destroy(GetComponent<TypewriterEffect>());
-			gameObject.AddComponent<TypewriterEffect>();
-			GetComponent<TypewriterEffect>().charsPerSecond = 500;
+			gameObject.AddComponent<TypewriterEffect>().charsPerSecond = 500;
 		}
 		
 		string result = string.Empty;
@@ -653,7 +653,7 @@ public class SetText : MonoBehaviour {
 		// below.
 		if(_200km > 0f){
 			if(Values.raceMode == -2)
-				time200 = white+"\n(100-200)km/s: " + end_color + orange+ _200km.ToString("F") + "s" + end_color;
+				time200 = white+"\n(100-200)km/h: " + end_color + orange+ _200km.ToString("F") + "s" + end_color;
 			else
 				time200 = "\n" + orange + _200km.ToString("F") + end_color + white + " (100-200)km/h " + end_color
 					+ orange + Values.MultiRaceCar200km.ToString("F") + end_color;

@@ -27,6 +27,10 @@ public class FreeDriveTests : Game
 		Do("wait 5");
 		Assert.True(traffic[0].current_tar_index > waypoint);
 		Assert.Equal(spawn, Values.car.transform.position);
+		traffic[1].transform.position = host.Find("water").transform.position; // only the player's own car ends in the water
+		Do("wait 0.1");
+		Assert.Equal(-1, Values.menuIndex);
+		Assert.DoesNotContain("After the shower", Screen);
 
 		Do("hold throttle", "wait 3");
 		Assert.True(Values.car.GetComponent<Drivetrain>().velo > 5);

@@ -20,6 +20,10 @@ public class GarageTests : Game
 		Do("okButton");
 		Assert.Equal(8, Values.menuIndex);
 		Assert.Equal(8000, Values.money);
+
+		Do("NextCar", "NextCar", "Back", "ShowCarSell"); // reopens on the last car bought, the first
+		Assert.False(host.scene.main.buttons[4].activeSelf);
+		Assert.True(host.scene.main.buttons[3].activeSelf);
 	}
 
 	[Fact]

@@ -59,6 +59,15 @@ public class OnlineFreeDriveTests : Game
 		Assert.Equal(17, Values.menuIndex);
 		Assert.Equal(2, PhotonNetwork.room.maxPlayers);
 		Assert.Equal(2, Values.raceMode); // bet 1 is the 1000 m race
+
+		PhotonTest.JoinRoom(bob);
+		bobCar = PhotonTest.Instantiate(bob, "car1", Vector3.zero, Quaternion.identity).GetComponent<PhotonView>();
+		Wait(0.1f);
+		PhotonTest.SendStream(bobCar, Values.mainController.racing.pos2, Quaternion.identity, 0f, 0f, 0f, 0f, 0f, false, false, false, false, Vector3.zero, 0, 900f);
+		Bob("SendValueStr", 1, "200?6000?1100?250?4000?0.3?7000?RWD?2?1?1", "Bob");
+		Bob("SendValueStr", 4, "0.2?0.2?40000?40000?0?0?1?1", "Bob");
+		Assert.True(WaitFor(() => Values.menuIndex == 10, 5));
+		Assert.Equal(new[] { 310, 155 }, new[] { Values.MoneyIfWin, Values.MoneyIfLose }); // the stake agreed
 	}
 
 	[Fact]

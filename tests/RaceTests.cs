@@ -93,6 +93,14 @@ public class RaceTests : Game
 		Assert.Equal("car5(Clone)", Values.car2.name);
 		Assert.Equal(Color.black, Values.car2.GetComponent<BrakeLights>().body.GetComponent<MeshRenderer>().material.color);
 		Assert.Contains("250(6500) HP 250(6500) | 320(4500) Torque 320(4500)", Screen);
+		Assert.Contains("1300   Mass   1300", Screen);
+
+		// the rival racing car nearing the end of its lane still steers to a waypoint on it
+		MouseCarController rival = Values.car2.GetComponent<MouseCarController>();
+		rival.current_tar_index = rival.targets.Length - 3;
+		Values.car2.transform.position = rival.targets[rival.targets.Length - 3];
+		Wait(0.1f);
+		Assert.InRange(rival.angleBetween1, -1f, 1f);
 	}
 
 	[Fact]

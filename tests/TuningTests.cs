@@ -46,7 +46,10 @@ public class TuningTests : Game
 		Assert.True(Values.car.GetComponent<MobileCarController>().ABS);
 		Assert.Equal(new[] { 0.15f, 20000f, -3f }, new[] { axles.frontAxle.suspensionTravel, axles.rearAxle.suspensionRate, axles.frontAxle.camber });
 
-		Do("CarUpgrade", "CarSettingMenu", "GearBoxSettings", "ResetDefault", "Back", "SuspentionSettings", "ResetDefaultSuspention", "Back");
+		Do("CarUpgrade", "CarSettingMenu", "GearBoxSettings", "ResetDefault", "Back", "SuspentionSettings");
+		Assert.Equal(0.2f, host.Find("camberFront").GetComponent<UIScrollBar>().value, 3);
+		Assert.Contains("camberFrontValue: 3.00", Screen);
+		Do("ResetDefaultSuspention", "Back");
 		host.Restart();
 		Assert.Equal(2.66f, Values.car.GetComponent<Drivetrain>().gearRatios[2]);
 		Assert.Equal(0.22f, Values.car.GetComponent<Axles>().frontAxle.suspensionTravel);
