@@ -91,7 +91,7 @@ public class SellCars : MonoBehaviour {
 				
 				if (Input.touchCount==0)   
 				{
-					// Resetting diff to 0 lets the next touch record a fresh offset at line 106.
+					// Resetting diff to 0 lets the next touch record a fresh offset below.
 					diff=0;
 					Transform tr=carsForSell[currentCarIndexToShow].transform;
 					// With no touch, the car turns slowly about Y. Pitch and roll are forced to 0.
