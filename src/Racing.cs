@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -73,14 +72,14 @@ public class Racing : MonoBehaviour
     {
         // All of these components are fetched from the same GameObject, so this script must sit
         // next to them or every later call fails with a null reference.
-        CT = base.GetComponent<CreatTraffic>();
-        MC = base.GetComponent<MainController>();
-        SC = base.GetComponent<SetCar>();
-        HighScore = base.GetComponent<HSController>();
+        CT = GetComponent<CreatTraffic>();
+        MC = GetComponent<MainController>();
+        SC = GetComponent<SetCar>();
+        HighScore = GetComponent<HSController>();
         // MC must already be set before this line, because the SetText is read through its
         // characteristics menu.
         setText = MC.CarCharacteristicsMenu.GetComponent<SetText>();
-        traffficControl = base.GetComponent<TrafficControl>();
+        traffficControl = GetComponent<TrafficControl>();
     }
 
     private void Update()
@@ -203,8 +202,8 @@ public class Racing : MonoBehaviour
     /// </summary>
     public void StartRacing(int i)
     {
-        GameObject gameObject = Values.car;
-        GameObject gameObject2 = Values.car2;
+        GameObject playerCar = Values.car;
+        GameObject rivalCar = Values.car2;
         if (Values.car2 == null)
         {
             // choosedRacing -1 builds a rival from the car stored for the current car index. It
@@ -214,39 +213,39 @@ public class Racing : MonoBehaviour
                 // The PlayerPrefs key is "OIndex" plus the current car index and defaults to 0, so
                 // a first race uses CarOrder[0].
                 int index = PlayerPrefs.GetInt("OIndex" + Values.CurrentCarIndex, 0);
-                gameObject2 = (UnityEngine.Object.Instantiate(Resources.Load("car" + SC.CarOrder[index], typeof(GameObject)), Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject);
-                Values.car2 = gameObject2;
-                Material carMaterial = gameObject.GetComponent<BrakeLights>().CarMaterial;
+                rivalCar = Instantiate(Resources.Load("car" + SC.CarOrder[index], typeof(GameObject)), Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
+                Values.car2 = rivalCar;
+                Material carMaterial = playerCar.GetComponent<BrakeLights>().CarMaterial;
                 // A new Material is made so that painting the rival black leaves the player's
                 // shared material untouched.
                 Material material = new Material(carMaterial.shader);
                 material.CopyPropertiesFromMaterial(carMaterial);
                 material.color = Color.black;
-                gameObject2.GetComponent<BrakeLights>().body.GetComponent<MeshRenderer>().material = material;
-                SC.SetSounds(gameObject2, i);
+                rivalCar.GetComponent<BrakeLights>().body.GetComponent<MeshRenderer>().material = material;
+                SC.SetSounds(rivalCar, i);
                 // Random.Range with int bounds leaves out the upper bound, so the wheel index
                 // falls in 1–20.
-                Values.wheelToSet = UnityEngine.Random.Range(1, 21);
-                SC.SetWheel(gameObject2);
-                SC.setCarValues(-1, gameObject2);
-                print(gameObject2.GetComponent<Drivetrain>().maxPower);
+                Values.wheelToSet = Random.Range(1, 21);
+                SC.SetWheel(rivalCar);
+                SC.setCarValues(-1, rivalCar);
+                print(rivalCar.GetComponent<Drivetrain>().maxPower);
             }
             else
             {
-                gameObject2 = (UnityEngine.Object.Instantiate(Resources.Load("car" + i, typeof(GameObject)), Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject);
-                Values.car2 = gameObject2;
-                SC.SetSounds(gameObject2, i);
-                Values.wheelToSet = UnityEngine.Random.Range(1, 21);
-                SC.SetWheel(gameObject2);
-                SC.setCarValues(i, gameObject2);
+                rivalCar = Instantiate(Resources.Load("car" + i, typeof(GameObject)), Vector3.zero, Quaternion.Euler(Vector3.zero)) as GameObject;
+                Values.car2 = rivalCar;
+                SC.SetSounds(rivalCar, i);
+                Values.wheelToSet = Random.Range(1, 21);
+                SC.SetWheel(rivalCar);
+                SC.setCarValues(i, rivalCar);
             }
         }
-        Values.car2 = gameObject2;
+        Values.car2 = rivalCar;
         if (Values.raceMode == -2)
         {
-            gameObject2.GetComponent<CarDynamics>().SetController("mouse");
+            rivalCar.GetComponent<CarDynamics>().SetController("mouse");
         }
-        SC.CreateSkid(gameObject2);
+        SC.CreateSkid(rivalCar);
         // PlaceToRace 3 has no start line of its own and reuses the line at index 2. startLines
         // must therefore hold at least three entries.
         if (Values.PlaceToRace != 3)
@@ -298,36 +297,36 @@ public class Racing : MonoBehaviour
             // the mobile controller.
             if (Application.isEditor)
             {
-                gameObject.transform.GetComponent<CarDynamics>().SetController("axis");
-                gameObject.transform.GetComponent<Drivetrain>().automatic = true;
+                playerCar.transform.GetComponent<CarDynamics>().SetController("axis");
+                playerCar.transform.GetComponent<Drivetrain>().automatic = true;
             }
             else
             {
-                gameObject.transform.GetComponent<CarDynamics>().SetController("mobile");
+                playerCar.transform.GetComponent<CarDynamics>().SetController("mobile");
             }
         }
     }
 
     /// <summary>
-    /// Puts both cars on their lanes. num 1 gives the player lane pos2 (currentRow 3) and the
-    /// opponent lane pos1 (row 1). Otherwise the player takes pos1 (currentRow 2) and the opponent
-    /// pos2 (row 2).
+    /// Puts both cars on their lanes. leftRightPos 1 gives the player lane pos2 (currentRow 3) and
+    /// the opponent lane pos1 (row 1). Otherwise the player takes pos1 (currentRow 2) and the
+    /// opponent pos2 (row 2).
     /// </summary>
     public void SetToPosCarToRace()
     {
-        GameObject gameObject = Values.car;
+        GameObject playerCar = Values.car;
         MouseCarController mouseCarController = null;
         // Random.Range(0, 2) returns 0 or 1. Single-player stores the result in LeftRightPos,
         // while online races take the agreed LeftRightPos, so both clients see the same sides.
-        int num = UnityEngine.Random.Range(0, 2);
-        if ((bool)Values.car2)
+        int leftRightPos = Random.Range(0, 2);
+        if (Values.car2)
         {
             mouseCarController = Values.car2.GetComponent<MouseCarController>();
         }
         if (Values.raceMode != -2)
         {
-            num = Values.LeftRightPos;
-            if ((bool)Values.car2)
+            leftRightPos = Values.LeftRightPos;
+            if (Values.car2)
             {
                 // The remote car is made kinematic so only network updates move it, not local
                 // physics.
@@ -336,8 +335,8 @@ public class Racing : MonoBehaviour
         }
         else
         {
-            print(num);
-            Values.LeftRightPos = num;
+            print(leftRightPos);
+            Values.LeftRightPos = leftRightPos;
         }
         if (Values.PlaceToRace == 0)
         {
@@ -345,15 +344,15 @@ public class Racing : MonoBehaviour
             // ahead of where they start.
             pos1 = CT.targets2_racing[3];
             pos2 = CT.targets3_racing[3];
-            if (num == 1)
+            if (leftRightPos == 1)
             {
-                gameObject.transform.position = pos2;
-                gameObject.transform.LookAt(CT.targets3_racing[5]);
-                if ((bool)Values.car2)
+                playerCar.transform.position = pos2;
+                playerCar.transform.LookAt(CT.targets3_racing[5]);
+                if (Values.car2)
                 {
                     Values.car2.transform.position = pos1;
                     Values.car2.transform.LookAt(CT.targets2_racing[5]);
-                    if ((bool)mouseCarController)
+                    if (mouseCarController)
                     {
                         mouseCarController.targets = CT.targets2_racing;
                         mouseCarController.row = 1;
@@ -364,13 +363,13 @@ public class Racing : MonoBehaviour
             }
             else
             {
-                gameObject.transform.position = pos1;
-                gameObject.transform.LookAt(CT.targets2_racing[5]);
-                if ((bool)Values.car2)
+                playerCar.transform.position = pos1;
+                playerCar.transform.LookAt(CT.targets2_racing[5]);
+                if (Values.car2)
                 {
                     Values.car2.transform.position = pos2;
                     Values.car2.transform.LookAt(CT.targets3_racing[5]);
-                    if ((bool)mouseCarController)
+                    if (mouseCarController)
                     {
                         mouseCarController.targets = CT.targets3_racing;
                         mouseCarController.row = 2;
@@ -384,17 +383,17 @@ public class Racing : MonoBehaviour
         {
             pos1 = CT.targets2_racing2[9];
             pos2 = CT.targets3_racing2[9];
-            if (num == 1)
+            if (leftRightPos == 1)
             {
-                gameObject.transform.position = pos2;
-                // On track 1 the num 1 branch faces index 11 and the other branch faces 13, so the
-                // two start layouts aim at different waypoints.
-                gameObject.transform.LookAt(CT.targets3_racing2[11]);
-                if ((bool)Values.car2)
+                playerCar.transform.position = pos2;
+                // On track 1 the leftRightPos 1 branch faces index 11 and the other branch faces
+                // 13, so the two start layouts aim at different waypoints.
+                playerCar.transform.LookAt(CT.targets3_racing2[11]);
+                if (Values.car2)
                 {
                     Values.car2.transform.position = pos1;
                     Values.car2.transform.LookAt(CT.targets2_racing2[11]);
-                    if ((bool)mouseCarController)
+                    if (mouseCarController)
                     {
                         mouseCarController.targets = CT.targets2_racing2;
                         mouseCarController.row = 1;
@@ -405,13 +404,13 @@ public class Racing : MonoBehaviour
             }
             else
             {
-                gameObject.transform.position = pos1;
-                gameObject.transform.LookAt(CT.targets2_racing2[13]);
-                if ((bool)Values.car2)
+                playerCar.transform.position = pos1;
+                playerCar.transform.LookAt(CT.targets2_racing2[13]);
+                if (Values.car2)
                 {
                     Values.car2.transform.position = pos2;
                     Values.car2.transform.LookAt(CT.targets3_racing2[13]);
-                    if ((bool)mouseCarController)
+                    if (mouseCarController)
                     {
                         mouseCarController.targets = CT.targets3_racing2;
                         mouseCarController.row = 2;
@@ -427,15 +426,15 @@ public class Racing : MonoBehaviour
             // reverse of the lane order on the other tracks.
             pos1 = CT.targetsMiddle3[1];
             pos2 = CT.targetsMiddle2[1];
-            if (num == 1)
+            if (leftRightPos == 1)
             {
-                gameObject.transform.position = pos2;
-                gameObject.transform.LookAt(CT.targetsMiddle2[2]);
-                if ((bool)Values.car2)
+                playerCar.transform.position = pos2;
+                playerCar.transform.LookAt(CT.targetsMiddle2[2]);
+                if (Values.car2)
                 {
                     Values.car2.transform.position = pos1;
                     Values.car2.transform.LookAt(CT.targetsMiddle3[2]);
-                    if ((bool)mouseCarController)
+                    if (mouseCarController)
                     {
                         mouseCarController.targets = CT.targetsMiddle3;
                         mouseCarController.row = 1;
@@ -446,13 +445,13 @@ public class Racing : MonoBehaviour
             }
             else
             {
-                gameObject.transform.position = pos1;
-                gameObject.transform.LookAt(CT.targetsMiddle3[2]);
-                if ((bool)Values.car2)
+                playerCar.transform.position = pos1;
+                playerCar.transform.LookAt(CT.targetsMiddle3[2]);
+                if (Values.car2)
                 {
                     Values.car2.transform.position = pos2;
                     Values.car2.transform.LookAt(CT.targetsMiddle2[2]);
-                    if ((bool)mouseCarController)
+                    if (mouseCarController)
                     {
                         mouseCarController.targets = CT.targetsMiddle2;
                         mouseCarController.row = 2;
@@ -552,10 +551,10 @@ public class Racing : MonoBehaviour
                 carTimerToFinish = TimerOverAll;
                 // velo is taken as m/s and turned into km/h; for example 27.8 m/s gives about 100
                 // km/h.
-                float num = Values.car.GetComponent<Drivetrain>().velo * 3.6f;
+                float speed = Values.car.GetComponent<Drivetrain>().velo * 3.6f;
                 if (!TimeIsMeasured100)
                 {
-                    if (num < 100f)
+                    if (speed < 100f)
                     {
                         timeTo100 = TimerOverAll;
                     }
@@ -568,17 +567,17 @@ public class Racing : MonoBehaviour
                 {
                     // 100–200 time only counts frames spent between the two speeds. Falling back
                     // under 100 km/h starts it again from zero.
-                    if (num < 200f && num > 100f)
+                    if (speed < 200f && speed > 100f)
                     {
                         timeTo200 += Time.deltaTime;
                     }
                     else
                     {
-                        if (num > 200f)
+                        if (speed > 200f)
                         {
                             TimeIsMeasured200 = true;
                         }
-                        if (num < 100f)
+                        if (speed < 100f)
                         {
                             timeTo200 = 0f;
                         }
@@ -590,9 +589,9 @@ public class Racing : MonoBehaviour
                 {
                     timeTo500 = TimerOverAll;
                 }
-                if (num > maxSpeed1)
+                if (speed > maxSpeed1)
                 {
-                    maxSpeed1 = num;
+                    maxSpeed1 = speed;
                 }
             }
             // Once the AI car finishes after the player, the final result is shown and both flags
@@ -688,10 +687,10 @@ public class Racing : MonoBehaviour
             if (!Values.carFinished)
             {
                 carTimerToFinish = TimerOverAll;
-                float num = Values.car.GetComponent<Drivetrain>().velo * 3.6f;
+                float speed = Values.car.GetComponent<Drivetrain>().velo * 3.6f;
                 if (!TimeIsMeasured100)
                 {
-                    if (num < 100f)
+                    if (speed < 100f)
                     {
                         timeTo100 = TimerOverAll;
                     }
@@ -702,17 +701,17 @@ public class Racing : MonoBehaviour
                 }
                 if (!TimeIsMeasured200)
                 {
-                    if (num < 200f && num > 100f)
+                    if (speed < 200f && speed > 100f)
                     {
                         timeTo200 += Time.deltaTime;
                     }
                     else
                     {
-                        if (num > 200f)
+                        if (speed > 200f)
                         {
                             TimeIsMeasured200 = true;
                         }
-                        if (num < 100f)
+                        if (speed < 100f)
                         {
                             timeTo200 = 0f;
                         }
@@ -722,9 +721,9 @@ public class Racing : MonoBehaviour
                 {
                     timeTo500 = TimerOverAll;
                 }
-                if (num > maxSpeed1)
+                if (speed > maxSpeed1)
                 {
-                    maxSpeed1 = num;
+                    maxSpeed1 = speed;
                 }
             }
         }
@@ -736,15 +735,15 @@ public class Racing : MonoBehaviour
     /// </summary>
     private void TreeControll()
     {
-        if ((bool)Values.car2)
+        if (Values.car2)
         {
             int state = Values.car2.GetComponent<MouseCarController>().state;
             bool ready = Values.car2.GetComponent<MouseCarController>().ready;
             if (state == 2)
             {
                 // A car in state 2 lights its approach lamp once within 8 m of the start line.
-                float num = Vector3.Distance(Values.car2.transform.position, startLine.transform.position);
-                if (num < 8f)
+                float distance = Vector3.Distance(Values.car2.transform.position, startLine.transform.position);
+                if (distance < 8f)
                 {
                     if (Values.car2.GetComponent<MouseCarController>().row == 1)
                     {
@@ -771,8 +770,8 @@ public class Racing : MonoBehaviour
             ready = Values.car.GetComponent<MobileCarController>().ready;
             if (state == 2)
             {
-                float num2 = Vector3.Distance(Values.car.transform.position, startLine.transform.position);
-                if (num2 < 8f)
+                float distance = Vector3.Distance(Values.car.transform.position, startLine.transform.position);
+                if (distance < 8f)
                 {
                     if (Values.car2.GetComponent<MouseCarController>().row == 1)
                     {
@@ -804,13 +803,12 @@ public class Racing : MonoBehaviour
     /// </summary>
     private void TreeControllMulti()
     {
-        if ((bool)Values.car2)
+        if (Values.car2)
         {
-            int stateOfMultiRaceCar = Values.stateOfMultiRaceCar2;
-            if (stateOfMultiRaceCar == 1)
+            if (Values.stateOfMultiRaceCar2 == 1)
             {
-                float num = Vector3.Distance(Values.car2.transform.position, startLine.transform.position);
-                if (num < 8f)
+                float distance = Vector3.Distance(Values.car2.transform.position, startLine.transform.position);
+                if (distance < 8f)
                 {
                     if (Values.LeftRightPos != 0)
                     {
@@ -835,8 +833,8 @@ public class Racing : MonoBehaviour
             }
             if (Values.car.GetComponent<MobileCarController>().state == 2)
             {
-                float num2 = Vector3.Distance(Values.car.transform.position, startLine.transform.position);
-                if (num2 < 8f)
+                float distance = Vector3.Distance(Values.car.transform.position, startLine.transform.position);
+                if (distance < 8f)
                 {
                     if (Values.LeftRightPos != 0)
                     {
@@ -848,8 +846,7 @@ public class Racing : MonoBehaviour
                     }
                 }
             }
-            bool ready = Values.car.GetComponent<MobileCarController>().ready;
-            if (ready)
+            if (Values.car.GetComponent<MobileCarController>().ready)
             {
                 if (Values.LeftRightPos != 0)
                 {
@@ -888,7 +885,7 @@ public class Racing : MonoBehaviour
     /// </summary>
     private void showSuggestions()
     {
-        bool flag = false;
+        bool needsComma = false;
         string text = "Tune Your Car (";
         // Item 16 alone suggests twin turbo, neither 16 nor 17 suggests turbo, and 17 alone
         // suggests nothing.
@@ -897,50 +894,50 @@ public class Racing : MonoBehaviour
             if (setText.IsSetItem(16))
             {
                 text += "Set Twin Turbo";
-                flag = true;
+                needsComma = true;
             }
             else if (!setText.IsSetItem(17))
             {
                 text += "Turbo";
-                flag = true;
+                needsComma = true;
             }
         }
         if (!setText.IsSetItem(13) && !setText.IsSetItem(14) && !setText.IsSetItem(15))
         {
-            if (flag)
+            if (needsComma)
             {
                 text += ", ";
-                flag = false;
+                needsComma = false;
             }
             text += "Gearbox";
-            flag = true;
+            needsComma = true;
         }
         if (!setText.IsSetItem(21) && !setText.IsSetItem(22) && !setText.IsSetItem(23))
         {
-            if (flag)
+            if (needsComma)
             {
                 text += ", ";
-                flag = false;
+                needsComma = false;
             }
             text += "Tires";
-            flag = true;
+            needsComma = true;
         }
         if (!setText.IsSetItem(24))
         {
-            if (flag)
+            if (needsComma)
             {
                 text += ", ";
-                flag = false;
+                needsComma = false;
             }
             text += "Exhaust";
-            flag = true;
+            needsComma = true;
         }
         if (!setText.IsSetItem(25))
         {
-            if (flag)
+            if (needsComma)
             {
                 text += ", ";
-                flag = false;
+                needsComma = false;
             }
             text += "Chip Tuning";
         }
@@ -969,7 +966,7 @@ public class Racing : MonoBehaviour
         {
             material.color = Color.gray;
         }
-        material.SetFloat("_Intensity", (float)i);
+        material.SetFloat("_Intensity", i);
     }
 
     /// <summary>
@@ -987,21 +984,8 @@ public class Racing : MonoBehaviour
         {
             // The field order is the wire format read by the other side: finish, 100, 200, 500,
             // top speed, then timeTo200 once more.
-            string strValue = string.Concat(new object[]
-            {
-                carTimerToFinish,
-                "?",
-                timeTo100,
-                "?",
-                timeTo200,
-                "?",
-                timeTo500,
-                "?",
-                maxSpeed1,
-                "?",
-                timeTo200
-            });
-            base.GetComponent<MultiPlayer>().sendValueStr(0, strValue, Values.PlayerName);
+            string strValue = carTimerToFinish + "?" + timeTo100 + "?" + timeTo200 + "?" + timeTo500 + "?" + maxSpeed1 + "?" + timeTo200;
+            GetComponent<MultiPlayer>().sendValueStr(0, strValue, Values.PlayerName);
             PostTheBestOnline();
             CountRace();
             Values.mainController.GObj[2].GetComponent<SetText>().ShowResult(carTimerToFinish, carTimer2ToFinish, timeTo100, timeTo500, maxSpeed1, isUpdate, timeTo200);
@@ -1177,12 +1161,11 @@ public class Racing : MonoBehaviour
     /// </summary>
     public void ResetLights()
     {
-        int num = 0;
-        Material[] array = materials;
-        foreach (Material material in array)
+        int index = 0;
+        foreach (Material material in materials)
         {
-            LightOnOff(num, 0);
-            num++;
+            LightOnOff(index, 0);
+            index++;
             material.color = Color.white;
         }
     }
