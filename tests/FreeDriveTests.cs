@@ -1,4 +1,4 @@
-// Issue 10: free drive in the city with traffic, from the garage and back.
+// Free drive in the city with traffic, from the garage and back.
 using System.Linq;
 using UnityEngine;
 using Xunit;

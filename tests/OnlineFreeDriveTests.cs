@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Online free drive (issue 12): Bob, the other player, is played through the Photon stand-in as the network would.
+// Online free drive: Bob, the other player, is played through the Photon stand-in as the network would.
 public class OnlineFreeDriveTests : Game
 {
 	PhotonPlayer bob;

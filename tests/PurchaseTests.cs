@@ -4,7 +4,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Purchases and ads (issue 14): the store stand-in answers unpaid; only StoreTest.Approve pays.
+// Purchases and ads: the store stand-in answers unpaid; only StoreTest.Approve pays.
 public class PurchaseTests : Game
 {
 	MainController Main => host.scene.main;

@@ -1,4 +1,4 @@
-// Issue 9: the single-player drag race, from the race list through the lights to the result.
+// The single-player drag race, from the race list through the lights to the result.
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Advertisements;
