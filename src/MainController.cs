@@ -251,18 +251,18 @@ using UnityEngine;
 		 * */
 		public void RaceButton (GameObject parent2)
 		{
-			// save becomes -1 for free-drive races, which skip both the money check and the power
-			// check.
-			int save = 0;
+			// raceIndex becomes -1 for free-drive races, which skip both the money check and the
+			// power check.
+			int raceIndex = 0;
 			if (Values.choosedRacing == -1) {
-				save = -1;
+				raceIndex = -1;
 			}
 			if (parent2 != null) {
 				// The race item's GameObject name must parse as an integer race index; a name that
 				// is not an integer throws.
-				save = int.Parse (parent2.transform.name);
-				Values.choosedRacing = save;
-				if (save == -1) {
+				raceIndex = int.Parse (parent2.transform.name);
+				Values.choosedRacing = raceIndex;
+				if (raceIndex == -1) {
 					// For index -1 the opponent is the car stored under the player's current car
 					// slot in CarOrder.
 					int Cindex = PlayerPrefs.GetInt ("OIndex" + Values.CurrentCarIndex);
@@ -277,11 +277,11 @@ using UnityEngine;
 					Values.MoneyIfLose = 0;
 				} else {
 					//there are multi places where the values of money has been set;
-					Values.MoneyIfWin = (save + 1) * 500; //the money, if win the race
-					Values.MoneyIfLose = ((save + 1) * 500) / 2; //the money, if lose, to log
-					Values.ChoosedRaceCar2 = setcar.CarOrder [save]; //to decide which car will be cry
+					Values.MoneyIfWin = (raceIndex + 1) * 500; //the money, if win the race
+					Values.MoneyIfLose = ((raceIndex + 1) * 500) / 2; //the money, if lose, to log
+					Values.ChoosedRaceCar2 = setcar.CarOrder [raceIndex]; //to decide which car will be cry
 				}
-				Values.SetPlaceToRace (save);//set on which terrain; so we differ different terrains in racing
+				Values.SetPlaceToRace (raceIndex);//set on which terrain; so we differ different terrains in racing
 			}
 
 
@@ -290,12 +290,12 @@ using UnityEngine;
 
 			setcar.setCarValues (Values.ChoosedRaceCar2, null);
 			//after we decided all these values of which car to buy, it is time to check if the player has enough money
-			float hp = Values.car.GetComponent<Drivetrain> ().maxPower - Values.hp;
-			if (Values.money >= Values.MoneyIfLose || save == -1) {
-				if (hp < 50 || Values.hp > 400 || save == -1) {
+			float hpAdvantage = Values.car.GetComponent<Drivetrain> ().maxPower - Values.hp;
+			if (Values.money >= Values.MoneyIfLose || raceIndex == -1) {
+				if (hpAdvantage < 50 || Values.hp > 400 || raceIndex == -1) {
 					// Road racing (place 1) goes through the loading screen so that terrain parts
 					// can be loaded first.
-					if (Values.PlaceToRace == 1) {
+					if (Values.PlaceToRace == (int)Values.placeIndex.usTwo) {
 						/**road racing need to loading a terrain,
 						 * terrain was divided to four parts, the main part is always loaded in road racing,
 						 * when the player stops somewhere else the part where he stops loads and unloaded parts
@@ -374,20 +374,20 @@ using UnityEngine;
 			Vector3 preCamePos3 = Vector3.zero;
 			// The pre-race camera sits 2 units above the midpoint of two target points chosen for
 			// each race place, then looks at the midpoint between both cars.
-			if (Values.PlaceToRace == 0) {
+			if (Values.PlaceToRace == (int)Values.placeIndex.usOne) {
 				preCamePos3 = (CT.targets2_racing [5] + CT.targets3_racing [5]) / 2;
 				preCamePos3.y = preCamePos3.y + 2;
-			} else if (Values.PlaceToRace == 1) {
+			} else if (Values.PlaceToRace == (int)Values.placeIndex.usTwo) {
 				preCamePos3 = (CT.targets2_racing2 [11] + CT.targets3_racing2 [11]) / 2;
 				preCamePos3.y = preCamePos3.y + 2;
-			} else if (Values.PlaceToRace == 2 || Values.PlaceToRace == 3) {
+			} else if (Values.PlaceToRace == (int)Values.placeIndex.usThree || Values.PlaceToRace == 3) {
 				preCamePos3 = (CT.targetsMiddle2 [3] + CT.targetsMiddle3 [3]) / 2;
 				preCamePos3.y = preCamePos3.y + 2;
 			}
 			transform.position = preCamePos3;
 			transform.LookAt ((Values.car2.transform.position + Values.car.transform.position) / 2);
 			Vector3 preVector = transform.eulerAngles;
-			if (Values.PlaceToRace == 1) {
+			if (Values.PlaceToRace == (int)Values.placeIndex.usTwo) {
 				loadingParts.loadTerrain ();//load the terrain, but here we have condition wich part to load
 				preVector.z = -8.0f;
 			}
@@ -524,8 +524,8 @@ using UnityEngine;
 		void PreSetCarSettings ()
 		{
 			// Arcade assist defaults to on (1) when no preference has been saved.
-			int curr_inedx = PlayerPrefs.GetInt ("Arcader", 1);
-			if (curr_inedx == 1) {
+			int arcaderOn = PlayerPrefs.GetInt ("Arcader", 1);
+			if (arcaderOn == 1) {
 				Values.car.GetComponent<Arcader> ().enabled = true;
 			} else {
 				Values.car.GetComponent<Arcader> ().enabled = false;
@@ -609,7 +609,7 @@ using UnityEngine;
 
 		public void TuningMenu ()
 		{
-			showMenu2 (6);
+			showMenu2 ((int)Values.menuIndexEn.tuning);
 		}
 	/*
 	 * if the player has not enough money for something, it need to inform him about it*/
@@ -634,10 +634,10 @@ using UnityEngine;
 				if (Values.OkButtonIndex == 6)
 					setcar.ChangeCar (Values.CurrentCarIndex);
 			} else if (Values.OkButtonIndex == 4) {
-				showMenu2 (6);
+				showMenu2 ((int)Values.menuIndexEn.tuning);
 			} else if (Values.OkButtonIndex == 7 || Values.OkButtonIndex == 9) {
 				OpenRaceMultiMenu ();
-			} else if (Values.OkButtonIndex == 8) {
+			} else if (Values.OkButtonIndex == (int)Values.okbuttonEn.notSaveAndQuit) {
 				MultiPlayer ();
 			}
 		}
@@ -679,11 +679,11 @@ using UnityEngine;
 			if (Values.PlayerName != string.Empty) {
 				if (Values.RaceOrFreeDrive == 0) {
 					Values.StartConnect = false;
-					showMenu2 (19);
+					showMenu2 ((int)Values.menuIndexEn.onlineRaceMenu);
 					GetComponent<OnLineRaceMenu> ().initilizeMultiPlayerMenu ();
 				}
 				if (Values.RaceOrFreeDrive == 1) {
-					showMenu2 (17);
+					showMenu2 ((int)Values.menuIndexEn.loadingInGame);
 					Values.loading_state = 0;//for progress bar to show state of connection
 					multiPlayer.UpdateBar ();
 					
@@ -899,7 +899,7 @@ using UnityEngine;
 		{
 			// Polls every 0.1 s until the destroyed car reference reads as null; menus 17 and 19
 			// skip the wait.
-			if (!Values.car || menuIndex == 19 || menuIndex == 17) {
+			if (!Values.car || menuIndex == (int)Values.menuIndexEn.onlineRaceMenu || menuIndex == (int)Values.menuIndexEn.loadingInGame) {
 				
 				int index = Values.CurrentCarIndex;
 				print (Values.car);
@@ -932,11 +932,11 @@ using UnityEngine;
 		void HideButtons ()
 		{
 		
-			int n = 0;
+			int carCount = 0;
 			foreach (GameObject go in Values.cars) {
 				
 				if (go) {
-					n++;
+					carCount++;
 					
 				}
 			}
@@ -944,7 +944,7 @@ using UnityEngine;
 			foreach (GameObject butt in buttons) {
 				// With at most one car owned, the first three buttons are hidden. Below, button 2
 				// returns if half the car's price plus money exceeds 15000.
-				if (n == 1 || n == 0) {
+				if (carCount == 1 || carCount == 0) {
 					if (i < 3) {
 						butt.SetActive (false);
 					}
@@ -1014,7 +1014,7 @@ using UnityEngine;
 				showMenu2 (3);
 			} else if (menuIndex == 3) {
 				showMenu2 (1);
-			} else if (menuIndex == 6) {
+			} else if (menuIndex == (int)Values.menuIndexEn.tuning) {
 				showMenu2 (1);
 			} else if (menuIndex == 10) {
 				showMenu2 (9);
@@ -1026,15 +1026,15 @@ using UnityEngine;
 			} else if (menuIndex == 11 || menuIndex == 20) {
 				CancelInvoke ("InstantiateTrafficCar2");
 				onStarts = true;
-				int ff = Values.CurrentCarIndex;
+				int carIndex = Values.CurrentCarIndex;
 				setcar.CreatePlayerCars ();
-				setcar.ChangeCar (ff);
+				setcar.ChangeCar (carIndex);
 				removeRaceCar ();
 				showMenu2 (9);
 			} else if (menuIndex == 12) {
-				int fx = Values.CurrentCarIndex;
+				int carIndex = Values.CurrentCarIndex;
 				setcar.CreatePlayerCars ();
-				setcar.ChangeCar (fx);
+				setcar.ChangeCar (carIndex);
 				removeRaceCar ();
 				showMenu2 (9);
 				hideMessage ();
@@ -1138,20 +1138,19 @@ using UnityEngine;
 				set_time_and_volume (1f);
 			
 			
-			if (i == 0 || i == 1 || i == 3 || i == 6 || i == 12 || i == 15) {
+			if (i == 0 || i == 1 || i == 3 || i == (int)Values.menuIndexEn.tuning || i == 12 || i == 15) {
 				CarCharacteristicsMenu.SetActive (true);
 				CarCharacteristicsMenu.GetComponent<SetText> ().Label_set ();
 			} else {
 				CarCharacteristicsMenu.SetActive (false);
 			}
-			// Inverted test: zs is true for ordinary menus, and false (garage mode) for menus 8,
-			// 10, 11, 20, -1, 12, for 7 when OkButtonIndex is 1, 2, 6, 7 or 9, and for 14 when
-			// yes_noIndex is 2.
-			bool zs =
-				!(i != 8 && i != 10 && i != 11 && i != 20 && i != -1 && i != 12 && !(i == 7 && Values.OkButtonIndex == 1) && !((i == 7 && Values.OkButtonIndex == 2) || (i == 7 && Values.OkButtonIndex == 6) || (i == 7 && Values.OkButtonIndex == 7) || (i == 7 && Values.OkButtonIndex == 9)) && !(i == 14 && Values.yes_noIndex == 2));
-			// Ordinary menus restore the far clip plane from the view-distance setting and release
-			// the car from garage mode.
-			if (zs) {
+			// outOfGarage is true for menus 8, 10, 11, 20, -1, 12, for 7 when OkButtonIndex is 1, 2,
+			// 6, 7 or 9, and for 14 when yes_noIndex is 2; every other menu is garage mode.
+			bool outOfGarage =
+				i == 8 || i == 10 || i == 11 || i == 20 || i == -1 || i == 12 || (i == 7 && (Values.OkButtonIndex == 1 || Values.OkButtonIndex == 2 || Values.OkButtonIndex == 6 || Values.OkButtonIndex == 7 || Values.OkButtonIndex == 9)) || (i == 14 && Values.yes_noIndex == 2);
+			// Out of the garage the far clip plane comes from the view-distance setting and the
+			// car is released from garage mode.
+			if (outOfGarage) {
 				Values.CarOnGarage = false;
 				Values.MoveByTouch = false;
 				GetComponent<Camera> ().farClipPlane = Values.distance_to_show;
@@ -1200,7 +1199,7 @@ using UnityEngine;
 			if (i == 5) { //if it is suspention menu for updating valies of suspention
 				menuContral.updateReference ();
 			}
-			if (i == 4 || i == 5 || i == 6 || i == 9 || i == 2 || i == 22 || i == 19) {
+			if (i == 4 || i == 5 || i == (int)Values.menuIndexEn.tuning || i == 9 || i == 2 || i == 22 || i == (int)Values.menuIndexEn.onlineRaceMenu) {
 				Values.IgnoreTouch = false;
 			} else {
 				Values.IgnoreTouch = true;
@@ -1222,7 +1221,7 @@ using UnityEngine;
 					setcar.DownloadInterier.SetActive (false);
 				}
 			}
-			if (i == 6) {
+			if (i == (int)Values.menuIndexEn.tuning) {
 				menuContral.updateAlliTemes (); // updating tunning Scene Menu
 			}
 			if (i == 9) {
@@ -1331,7 +1330,7 @@ using UnityEngine;
 				
 			} else if (Values.yes_noIndex == 1) {
 				setcar.ResetToStock ();
-				showMenu2 (6);
+				showMenu2 ((int)Values.menuIndexEn.tuning);
 			} else if (Values.yes_noIndex == 2) {
 				multiPlayer.sendValueStr (6, "AcceptInvitation", Values.carToInvite);
 				showMenu2 (-1);
@@ -1351,7 +1350,7 @@ using UnityEngine;
 			if (Values.yes_noIndex == 0) {
 				showMenu2 (0);
 			} else if (Values.yes_noIndex == 1) {
-				showMenu2 (6);
+				showMenu2 ((int)Values.menuIndexEn.tuning);
 			} else if (Values.yes_noIndex == 2) {
 				multiPlayer.sendValueStr (6, "RejectInvitation", Values.carToInvite);
 				showMenu2 (-1);
@@ -1398,13 +1397,12 @@ using UnityEngine;
 			dashBoardHide.value = Values.HideDashBoard;
 			// Saved race index over race count, clamped to 0..1. For example, index 3 of 10 races
 			// gives 0.3. A saved -1 (free drive) clamps to 0.
-			float rS=(float)PlayerPrefs.GetInt ("racingScrollBarValue", 0)/(float)setcar.CarOrder.Length;
+			float rS=(float)PlayerPrefs.GetInt ("racingScrollBarValue", 0)/setcar.CarOrder.Length;
 			rS=Mathf.Clamp(rS,0,1);
 			racingScrollBar.value = rS;
 			loadingParts.partPosition = partsTransforms;//set array of start position for road racing, so load terrain part
 			Values.AlphaOnRealesed = PlayerPrefs.GetFloat ("ButtonTransparency", Values.AlphaOnRealesed);
-			Camera Cm = GetComponent<Camera> ();
-			Cm.farClipPlane = PlayerPrefs.GetFloat ("FarClip", Values.distance_to_show);
+			GetComponent<Camera> ().farClipPlane = PlayerPrefs.GetFloat ("FarClip", Values.distance_to_show);
 			TransparencyBar.value = Values.AlphaOnRealesed;
 			
 			if (Values.quality == 0) { //setup low quality
@@ -1546,9 +1544,9 @@ using UnityEngine;
 			QualitySettings.SetQualityLevel (Values.quality + 2);
 			Values.distance_to_show = 40;
 			RenderSettings.fog = true;
-			float widthLow = Values.ScreenWidth * (9.0f / 10.0f);
-			float heightLow = Values.ScreenHeight * (9.0f / 10.0f);
-			Screen.SetResolution ((int)widthLow, (int)heightLow, true);
+			float width = Values.ScreenWidth * (9.0f / 10.0f);
+			float height = Values.ScreenHeight * (9.0f / 10.0f);
+			Screen.SetResolution ((int)width, (int)height, true);
 			RenderSettings.fogEndDistance = Values.distance_to_show - 5;
 			RenderSettings.fogStartDistance = Values.distance_to_show - 10;
 			
@@ -1558,7 +1556,7 @@ using UnityEngine;
 			NQ_button.GetComponent<UIToggle> ().startsActive = true;
 			HQ_button.GetComponent<UIToggle> ().startsActive = false;
 			Invoke ("scaleInvoke", 0.2f);
-			GetComponent<DashBoard> ().updateValues ((int)widthLow, (int)heightLow);
+			GetComponent<DashBoard> ().updateValues ((int)width, (int)height);
 			SetBarCameraDistacne ();
 			SetTransparencyBar ();
 		}
@@ -1600,15 +1598,15 @@ using UnityEngine;
 		{
 			PlayerPrefs.SetInt ("quality", 2);
 			Values.quality = 2;
-			float widthLow = Values.ScreenWidth * (7.0f / 10.0f);
-			float heightLow = Values.ScreenHeight * (7.0f / 10.0f);
+			float width = Values.ScreenWidth * (7.0f / 10.0f);
+			float height = Values.ScreenHeight * (7.0f / 10.0f);
 			// High quality uses full resolution on screens under 1700 wide, and 70 percent on
 			// wider ones.
 			if (Values.ScreenWidth < 1700) {
-				widthLow = Values.ScreenWidth;
-				heightLow = Values.ScreenHeight;
+				width = Values.ScreenWidth;
+				height = Values.ScreenHeight;
 			}
-			Screen.SetResolution ((int)widthLow, (int)heightLow, true);
+			Screen.SetResolution ((int)width, (int)height, true);
 			QualitySettings.SetQualityLevel (Values.quality + 1);
 			Values.distance_to_show = 40;
 			RenderSettings.fog = true;
@@ -1622,7 +1620,7 @@ using UnityEngine;
 			LQ_button.GetComponent<UIToggle> ().startsActive = false;
 			NQ_button.GetComponent<UIToggle> ().startsActive = false;
 			HQ_button.GetComponent<UIToggle> ().startsActive = true;
-			GetComponent<DashBoard> ().updateValues ((int)widthLow, (int)heightLow);
+			GetComponent<DashBoard> ().updateValues ((int)width, (int)height);
 			Invoke ("scaleInvoke", 0.2f);
 			SetBarCameraDistacne ();
 			SetTransparencyBar ();
