@@ -306,18 +306,17 @@ public class MenuControl : MonoBehaviour {
 			TCS.GetComponent<UIToggle>().value = MB.TCS;
 			ESP.GetComponent<UIToggle>().value = MB.ESP;
 			
-			 string Gg="";
 			// The drive type is matched by the enum's ToString name.
-			Gg = dr.transmission.ToString();
+			string driveType = dr.transmission.ToString();
 
 			if(PlayerPrefs.GetString("TDR"+Values.CurrentCarIndex)=="TAWD")
 			{
 				awd.SetActive(true);
 				rwd.SetActive(true);
 				fwd.SetActive(true);
-				if (Gg == "RWD") { rwd.GetComponent<UIToggle>().value=true;}
-				else if (Gg == "AWD") { awd.GetComponent<UIToggle>().value=true; }
-				else if (Gg == "FWD") { fwd.GetComponent<UIToggle>().value=true; }
+				if (driveType == "RWD") { rwd.GetComponent<UIToggle>().value=true;}
+				else if (driveType == "AWD") { awd.GetComponent<UIToggle>().value=true; }
+				else if (driveType == "FWD") { fwd.GetComponent<UIToggle>().value=true; }
 			}
 			else if(PlayerPrefs.GetString("TDR"+Values.CurrentCarIndex)=="TRWD")
 			{
@@ -380,7 +379,7 @@ public class MenuControl : MonoBehaviour {
 				if (i < gear_s) {
 					gears [i].GetComponent<UIScrollBar> ().value = dr.gearRatios [i + 2] / coff;
 					labels [i] = gears [i].gameObject.transform.FindChild ("Percent").gameObject;
-				} else if (i == 0+8) {
+				} else if (i == 8) {
 					gears [i].GetComponent<UIScrollBar> ().value = dr.finalDriveRatio / 9;
 					labels [i] = gears [i].gameObject.transform.FindChild ("Percent").gameObject;
 				} else {
@@ -566,20 +565,20 @@ public class MenuControl : MonoBehaviour {
 	{
 		// The object name is an index into both tunning_menu and labels3, which must be parallel
 		// and of equal length.
-		int val = System.Int32.Parse( obj.name);
-		int iter = 0;
+		int selected = int.Parse( obj.name);
+		int index = 0;
 		ST.setAllZero ();
-		foreach (GameObject obj1 in tunning_menu) {
-			if (tunning_menu[val] == obj1) {
-				tunning_menu[val].SetActive (true);
-				labels3 [iter].GetComponent<UIButton>().defaultColor = Color.green;
+		foreach (GameObject menu in tunning_menu) {
+			if (tunning_menu[selected] == menu) {
+				tunning_menu[selected].SetActive (true);
+				labels3 [index].GetComponent<UIButton>().defaultColor = Color.green;
 				
 			} else {
-				obj1.SetActive (false);
-				labels3[iter].GetComponent<UIButton>().defaultColor = Color.white;
+				menu.SetActive (false);
+				labels3[index].GetComponent<UIButton>().defaultColor = Color.white;
 				
 			}
-			iter++;
+			index++;
 		}
 	}
 }

@@ -36,17 +36,17 @@ public class SellCars : MonoBehaviour {
 		mainControll=GetComponent<MainController>();
 		carsForSell=new GameObject[CarsNumber];
 		indexes=new int[CarsNumber];
-		int ind=0;
+		int standIndex=0;
 		
 		for (int i=0;i<CarsNumber;i++)
 		{
-			indexes[i]=ind;
+			indexes[i]=standIndex;
 			
 			
-			ind++;
+			standIndex++;
 			// Wrapping after 4 means posToCreate and posToText need at least five entries,
 			// matching the five stands created below.
-			if (ind>4){ind=0;} 
+			if (standIndex>4){standIndex=0;} 
 		}
 		
 		
@@ -314,12 +314,12 @@ public class SellCars : MonoBehaviour {
 			if (isFreeSpace())		
 			{
 				mainControll.CT.car_number=0;
-				int v=currentCarIndexToShow;
-				PlayerPrefs.SetInt ("lastCarSellCar",v);
+				int shopIndex=currentCarIndexToShow;
+				PlayerPrefs.SetInt ("lastCarSellCar",shopIndex);
 				
 				int carIndex=0;
 			
-				Vector3[] temp=mainControll.mainMenuCarPos;
+				Vector3[] carPositions=mainControll.mainMenuCarPos;
 				
 				// Slots already holding cars are moved to their menu positions. The first empty
 				// slot gets the new car, then the loop stops, so carIndex ends on the new slot.
@@ -340,9 +340,9 @@ public class SellCars : MonoBehaviour {
 							
 						// Records which sale car this slot holds, so it can be reloaded by its
 						// index in CarOrder.
-						PlayerPrefs.SetInt("OIndex" +carIndex, v);
+						PlayerPrefs.SetInt("OIndex" +carIndex, shopIndex);
 							
-						Values.cars[carIndex]=SC.initilize(SC.CarOrder[v],false);
+						Values.cars[carIndex]=SC.initilize(SC.CarOrder[shopIndex],false);
 							
 						
 						// hasTurbo 1 or 2 marks which of parts 16 and 17 is fitted for this slot.
@@ -360,7 +360,7 @@ public class SellCars : MonoBehaviour {
 							PlayerPrefs.SetInt("isSet"+17+"Car"+Values.CurrentCarIndex,1);
 						}
 						
-						Values.car.transform.position=temp[carIndex];
+						Values.car.transform.position=carPositions[carIndex];
 						
 						
 							
@@ -374,7 +374,7 @@ public class SellCars : MonoBehaviour {
 						int ang=Random.Range(-30,30);
 						
 						// The price is recomputed from the bought index before money is deducted.
-						Values.price=Values.carPrice(v);
+						Values.price=Values.carPrice(shopIndex);
 						
 						Values.UpdateMoney(-Values.price);
 						
@@ -394,7 +394,7 @@ public class SellCars : MonoBehaviour {
 				else
 				{	
 					
-						ob.transform.position=temp[carIndex];
+						ob.transform.position=carPositions[carIndex];
 						
 						carIndex++;
 				}
