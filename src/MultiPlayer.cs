@@ -19,9 +19,9 @@ public class MultiPlayer: Photon.PunBehaviour {
 	private SetCar setCar;
 	private int dotCounter;
 	private Racing racing;
-	private Material m;
-	private Material w;
-	private Color r;
+	private Material carMaterial;
+	private Material wheelMaterial;
+	private Color reflectColor;
 	private HSController hsControll;
 	private string white = "[ffffff]";
 	private string green = "[99ff00]";
@@ -159,7 +159,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 				{
 					print ("create multi for friend");
 					// A hidden free-drive room for friends is named "<PlayerName>_0_0".
-					JoinOrCreateRoom (false, Values.PlayerName + "_0_0", (false));
+					JoinOrCreateRoom (false, Values.PlayerName + "_0_0", false);
 				}
 			} else 
 			{
@@ -233,7 +233,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 	/// </summary>
 	void NegotiationSucseed()
 	{
-		mainController.showMenu2 (17);
+		mainController.showMenu2 ((int)Values.menuIndexEn.loadingInGame);
 		Values.loading_state = 1;
 		UpdateBar ();
 		getCarColorBeforeDestroy ();
@@ -251,16 +251,16 @@ public class MultiPlayer: Photon.PunBehaviour {
 	public void openNegotiotion()
 	{
 		setToggleNeg2 (-1);
-		Drivetrain dt = Values.InvitedCar.GetComponent<Drivetrain> ();
+		Drivetrain otherDrivetrain = Values.InvitedCar.GetComponent<Drivetrain> ();
 		string OthersName = Values.InvitedCar.GetComponent<PhotonView> ().owner.name;
-		Drivetrain dt2 = Values.car.GetComponent<Drivetrain> ();
-		negotiotions [6].GetComponent<UILabel> ().text = Values.PlayerName+"\n"+(int)(dt2.maxPower)+"HP";
-		negotiotions [7].GetComponent<UILabel> ().text = OthersName+"\n"+dt.maxPower+"HP";
+		Drivetrain ownDrivetrain = Values.car.GetComponent<Drivetrain> ();
+		negotiotions [6].GetComponent<UILabel> ().text = Values.PlayerName+"\n"+(int)ownDrivetrain.maxPower+"HP";
+		negotiotions [7].GetComponent<UILabel> ().text = OthersName+"\n"+otherDrivetrain.maxPower+"HP";
 		Values.GetPowerOfCar(Values.InvitedCar);
-		int MoneyIfWinTemp = Values.MoneyIfWin;
+		int otherWin = Values.MoneyIfWin;
 		Values.GetPowerOfCar(Values.car);
-		int MoneyIfWinTemp2 = Values.MoneyIfWin;
-		Values.MoneyIfWin = (MoneyIfWinTemp + MoneyIfWinTemp2)/2;
+		int ownWin = Values.MoneyIfWin;
+		Values.MoneyIfWin = (otherWin + ownWin)/2;
 		Values.MoneyIfLose = Values.MoneyIfWin / 2;
 		negotiotions [11].GetComponent<UILabel> ().text = green+"+$" + Values.MoneyIfWin + "\n"+end_color+red+"-$" + Values.MoneyIfLose+end_color;
 
@@ -350,7 +350,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 	public void SetToggleNeg(GameObject parent)
 	{
 		// The toggle object's name must be a plain integer index, or Parse throws.
-		int i = System.Int32.Parse (parent.name);
+		int i = int.Parse (parent.name);
 		setToggleNeg2 (i);
 	}
 
@@ -519,7 +519,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 		MultiRaceRestarted ();
 		Values.stateOfMultiRaceCar2 = 0;
 		Values.isReadyMultRaceCar2 = false;
-		Camera.main.GetComponent<Camera> ().farClipPlane = 80;
+		Camera.main.farClipPlane = 80;
 		Values.car.SetActive (false);
 		GameObject old = Values.car;
 
@@ -534,7 +534,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 			// Modes 1 to 3 map to race places 0 to 2. Mode 4 reuses place 2.
 			Values.PlaceToRace = -1 + Values.raceMode;
 			if (Values.raceMode == 4) {
-				Values.PlaceToRace = 2;
+				Values.PlaceToRace = (int)Values.placeIndex.usThree;
 			}
 			racing.SetToPosCarToRace ();
 		}
@@ -570,20 +570,20 @@ public class MultiPlayer: Photon.PunBehaviour {
 		} else {
 			racing.loadRaceToPlace3 (false);
 		}
-		// m, w and r come from getCarColorBeforeDestroy. That must have run before this point, or
-		// these fields are null.
-		Values.car.GetComponent<BrakeLights> ().CarMaterial.color = m.color;
-		Values.car.GetComponent<BrakeLights>().WheelMaterial.color = w.color;
-		Values.car.GetComponent<BrakeLights>().CarMaterial.SetColor ("_ReflectColor", r);
+		// carMaterial, wheelMaterial and reflectColor come from getCarColorBeforeDestroy. That must
+		// have run before this point, or these fields are null.
+		Values.car.GetComponent<BrakeLights> ().CarMaterial.color = carMaterial.color;
+		Values.car.GetComponent<BrakeLights>().WheelMaterial.color = wheelMaterial.color;
+		Values.car.GetComponent<BrakeLights>().CarMaterial.SetColor ("_ReflectColor", reflectColor);
 		setCar.SetWheelScale(Values.car);
 
 		plrs = Values.carsOnlineNow;
 
-		Drivetrain dt4 = Values.car.GetComponent<Drivetrain>();
+		Drivetrain drivetrain = Values.car.GetComponent<Drivetrain>();
 		// Power scale relative to stock. For example, maxPower 300 with original 200 gives 1.5.
-		dt4.externalMultiplier = dt4.maxPower/dt4.originalMaxPower;
-		dt4.CalcIdleThrottle();
-		dt4.CalcClutchTorque();
+		drivetrain.externalMultiplier = drivetrain.maxPower/drivetrain.originalMaxPower;
+		drivetrain.CalcIdleThrottle();
+		drivetrain.CalcClutchTorque();
 		
 	}
 
@@ -645,7 +645,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 	public void UpdateBar()
 	{
 		// Progress runs over six steps. For example, state 3 gives 0.5.
-		UISliderBar.GetComponent<UISlider> ().value = (float)Values.loading_state/6F;
+		UISliderBar.GetComponent<UISlider> ().value = Values.loading_state/6F;
 		Show_hide_wheel_dash (false);
 		string str = string.Empty;
 		if (!Values.isInvitationGame) {
@@ -724,8 +724,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 
 	public void LoadMultiFree()
 	{
-		OnLineRaceMenu olrm = GetComponent<OnLineRaceMenu> ();
-		olrm.SetFristStartTrue ();
+		GetComponent<OnLineRaceMenu> ().SetFristStartTrue ();
 		mainController.loadMultiFreeDrive ();
 		Values.car.GetComponent<Rigidbody> ().isKinematic = true;
 		Values.car.GetComponent<Rigidbody> ().velocity = Vector3.zero;
@@ -799,7 +798,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 
 	public void OnPhotonPlayerConnected(PhotonPlayer newPlayer){
 		
-		if (Values.raceMode == 0 && Values.menuIndex != 17) {
+		if (Values.raceMode == 0 && Values.menuIndex != (int)Values.menuIndexEn.loadingInGame) {
 			Values.StringMessage = "Player '" + newPlayer.name + "' has joined!";
 			mainController.SetMessage (4F, Color.yellow, 40, false, 50);
 			SendCarProp();
@@ -848,25 +847,25 @@ public class MultiPlayer: Photon.PunBehaviour {
 		mainController.Back ();
 	}
 
-	public void sendValue (int a , int b)
+	public void sendValue (int variable , int value)
 	{
 
 		PhotonView pw = PhotonView.Get(Values.car.GetComponent<PhotonView>());
-		pw.RPC("SendValue", PhotonTargets.Others, new object[] { a , b });
+		pw.RPC("SendValue", PhotonTargets.Others, new object[] { variable , value });
 	}
 
-	public void sendValueStr (int a , string b, string name)
+	public void sendValueStr (int variable , string str, string name)
 	{
 
 		PhotonView pw = PhotonView.Get(Values.car.GetComponent<PhotonView>());
-		pw.RPC("SendValueStr", PhotonTargets.Others, new object[] { a , b , name });
+		pw.RPC("SendValueStr", PhotonTargets.Others, new object[] { variable , str , name });
 	}
 
 	void getCarColorBeforeDestroy()
 	{
-		m = Values.car.GetComponent<BrakeLights>().CarMaterial;
-		w = Values.car.GetComponent<BrakeLights>().WheelMaterial;
-		r = Values.car.GetComponent<BrakeLights>().CarMaterial.GetColor ("_ReflectColor");
+		carMaterial = Values.car.GetComponent<BrakeLights>().CarMaterial;
+		wheelMaterial = Values.car.GetComponent<BrakeLights>().WheelMaterial;
+		reflectColor = Values.car.GetComponent<BrakeLights>().CarMaterial.GetColor ("_ReflectColor");
 
 	}
 

@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
+using CoupledWheelDrive;
 
 public class MultiPlayerPosControl : Photon.MonoBehaviour {
 
@@ -189,7 +190,7 @@ public class MultiPlayerPosControl : Photon.MonoBehaviour {
         else
         {
             if (Application.isEditor) {
-                MonoBehaviour.print(gameObject.name + "  reading...");
+                print(gameObject.name + "  reading...");
             }
             if (MB == null) {
                 setReferences();
@@ -201,7 +202,7 @@ public class MultiPlayerPosControl : Photon.MonoBehaviour {
 
                 if (MB.onLineCar == false) {
                     Values.car2 = gameObject;
-                    MonoBehaviour.print(Values.car2 + ": car2 is set");
+                    print(Values.car2 + ": car2 is set");
                     MB.onLineCar = true;
 
                     MB.Enabled = false;
@@ -362,14 +363,14 @@ public class MultiPlayerPosControl : Photon.MonoBehaviour {
 
         }
 
-       if(variable == 4)
+       if(variable == (int)socketValues.friend)
         {
-            if (value == 3)
+            if (value == (int)socketValues.yesfriend)
             {
                 Values.mainController.onLineRaceMenu.SetYesOther();
             }
 
-            if(value == 4)
+            if(value == (int)socketValues.nofriend)
             {
                 Values.mainController.onLineRaceMenu.SetNoOther();
             }
