@@ -538,14 +538,14 @@ public class MobileCarController : CarController {
 			}
 			
 			// wheel logic
-			float angle = Vector2.Angle(Vector2.up, touchPos - steeringWheelWheelCenter);
+			float touchAngle = Vector2.Angle(Vector2.up, touchPos - steeringWheelWheelCenter);
 			// A 20-pixel dead zone around the centre, where tiny movements would swing the angle
 			// sharply.
 			if (Vector2.Distance(touchPos, steeringWheelWheelCenter) > 20f) {
 				if (touchPos.x > steeringWheelWheelCenter.x) {
-					steeringWheelsteerAngle -= (angle - steeringWheelOldAngle);
+					steeringWheelsteerAngle -= (touchAngle - steeringWheelOldAngle);
 				} else {
-					steeringWheelsteerAngle += (angle - steeringWheelOldAngle);
+					steeringWheelsteerAngle += (touchAngle - steeringWheelOldAngle);
 				}
 			}
 			
@@ -700,8 +700,8 @@ public class MobileCarController : CarController {
 								move_x = 0.84f - offsetX;
 								onstart = false;
 							}
-							Vector2 position1 = new Vector2 (move_x, move_y);
-							shifter.transform.position = position1;
+							Vector2 shifterPos = new Vector2 (move_x, move_y);
+							shifter.transform.position = shifterPos;
 						} else {
 							if (onstart) {
 								move_x = 0.84f - offsetX;
@@ -709,8 +709,8 @@ public class MobileCarController : CarController {
 								onstart = false;
 							}
 							// Outside a column the knob is pinned to the height of the middle row.
-							Vector2 position1 = new Vector2 (move_x, 0.582f);
-							shifter.transform.position = position1;
+							Vector2 shifterPos = new Vector2 (move_x, 0.582f);
+							shifter.transform.position = shifterPos;
 						}
 					
 					}
@@ -726,18 +726,18 @@ public class MobileCarController : CarController {
 				// The analog knob follows the finger that grabbed it, matched by fingerId, until
 				// that finger ends.
 				if ((t.phase != TouchPhase.Ended && analog != null && analog.HitTest (t.position)) || (isTouchin2 && t.fingerId == i_shif2)) {
-					float offset_x = Input.GetTouch (i).position.x / Screen.width;
+					float touchX = Input.GetTouch (i).position.x / Screen.width;
 
 
 					isTouchin2 = true;
 					i_shif2 = t.fingerId;
-					Vector3 position = new Vector2 (offset_x, Values.analog_y_pos);
+					Vector3 position = new Vector2 (touchX, Values.analog_y_pos);
 					analog.transform.position = position;
 					analog_x_pos = analog.transform.localPosition.x;
-					Vector3 position1 = analog.transform.localPosition;
+					Vector3 localPos = analog.transform.localPosition;
 					// Clamping local x to plus or minus 0.3 bounds analog_x_pos on later passes.
-					position1.x = Mathf.Clamp (position1.x , -0.3f,0.3f);
-					analog.transform.localPosition =position1;
+					localPos.x = Mathf.Clamp (localPos.x , -0.3f,0.3f);
+					analog.transform.localPosition =localPos;
 
 				}
 				if ((t.phase == TouchPhase.Ended && t.fingerId == i_shif2) || touchCount == 0) {
@@ -745,10 +745,10 @@ public class MobileCarController : CarController {
 				}
 			}
 			if (!isTouchin2) {
-				Vector3 position1 = analog.transform.localPosition;
+				Vector3 localPos = analog.transform.localPosition;
 				// A released knob eases back toward 0 by 4 times the frame time on each pass.
-				position1.x = Mathf.Lerp(position1.x,0,Time.deltaTime*4);
-				analog.transform.localPosition = position1;
+				localPos.x = Mathf.Lerp(localPos.x,0,Time.deltaTime*4);
+				analog.transform.localPosition = localPos;
 				analog_x_pos = analog.transform.localPosition.x;
 			}
 
@@ -798,8 +798,8 @@ public class MobileCarController : CarController {
 							move_y = 0.58f;
 							onstart = false;
 						}
-						Vector2 position1 = new Vector2 (move_x, move_y);
-						shifter.transform.position = position1;					
+						Vector2 shifterPos = new Vector2 (move_x, move_y);
+						shifter.transform.position = shifterPos;					
 
 						if (move_y < 0.6f && move_y > 0.56f)
 							gear_to_set = 1;
@@ -809,19 +809,19 @@ public class MobileCarController : CarController {
 						// The gate trace fades to alpha 0.1 while idle and back to full while the
 						// shifter is held.
 						if (trace.color.a > 0.1f) {
-							Color c6 = trace.color;
-							c6.a=Mathf.SmoothDamp(c6.a , 0.1f,ref v,1f);
-							trace.color = c6;
+							Color traceColor = trace.color;
+							traceColor.a=Mathf.SmoothDamp(traceColor.a , 0.1f,ref v,1f);
+							trace.color = traceColor;
 						}
 				}
 				else {
 
 
 					if(trace.color.a < 1){
-						Color c6 = trace.color;
-						c6.a=Mathf.SmoothDamp(c6.a , 1f,ref v1,2f);
+						Color traceColor = trace.color;
+						traceColor.a=Mathf.SmoothDamp(traceColor.a , 1f,ref v1,2f);
 
-						trace.color = c6;
+						trace.color = traceColor;
 					}
 				}
 				
@@ -914,18 +914,14 @@ public class MobileCarController : CarController {
 //	#######Methods#for#screen#scaling#################
 	int scale_widht (int input)
 	{  
-		float input_scale;
-		// The arithmetic is integer, so it truncates before the float is assigned. A width of 1920
-		// with input 320 gives 614400 / 1366 = 449.
-		input_scale =  (Screen.width * input / (1366));
-		return (int)input_scale;
+		// The arithmetic is integer, so it truncates. A width of 1920 with input 320 gives
+		// 614400 / 1366 = 449.
+		return Screen.width * input / 1366;
 	}
 	int scale_height (int input)
 	{  
-		float input_scale;
 		// Same integer scaling against a height of 730. A height of 1080 with input 130 gives 192.
-		input_scale =  (Screen.height * input / (730));
-		return (int)input_scale;
+		return Screen.height * input / 730;
 	}
 	void set_gear (int need_gear)
 	{

@@ -93,12 +93,12 @@ public class MouseCarController : CarController {
 		}
 
 		if (current_tar_index < targets.Length - 2 && !isDrifterCar) {
-			float Dist_1 = Vector2.Distance(new Vector2 (transform.position.x, transform.position.z), new Vector2 (targets [current_tar_index].x, targets [current_tar_index].z));
+			float Dist_current = Vector2.Distance(new Vector2 (transform.position.x, transform.position.z), new Vector2 (targets [current_tar_index].x, targets [current_tar_index].z));
 			float Dist_back = Vector2.Distance(new Vector2 (transform.position.x, transform.position.z), new Vector2 (targets [current_tar_index-1].x, targets [current_tar_index-1].z));
 			float Dist_ahead = Vector2.Distance(new Vector2 (transform.position.x, transform.position.z), new Vector2 (targets [current_tar_index+1].x, targets [current_tar_index+1].z));
 			// Snaps to whichever of the previous, current or next waypoint is nearest. If back and
 			// ahead tie for nearest, both steps run and the index stays put.
-			float min = Mathf.Min(Dist_1, Dist_back, Dist_ahead);
+			float min = Mathf.Min(Dist_current, Dist_back, Dist_ahead);
 			if (min == Dist_back){
 				current_tar_index--;}
 			if (min == Dist_ahead){
