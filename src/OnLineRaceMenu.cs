@@ -81,16 +81,16 @@ public class OnLineRaceMenu : MonoBehaviour
         }
 
 
-        string i = PlayerPrefs.GetFloat("best0_100").ToString("F1") + "s";
+        string best100Text = PlayerPrefs.GetFloat("best0_100").ToString("F1") + "s";
         if (PlayerPrefs.GetFloat("best0_100") == 0)
-            i = "-";
-        inputGO[(int)Values.textInOnLineRaceGO.best100].GetComponent<UILabel>().text = i;
+            best100Text = "-";
+        inputGO[(int)Values.textInOnLineRaceGO.best100].GetComponent<UILabel>().text = best100Text;
 
 
-        string j = PlayerPrefs.GetFloat("best100_200").ToString("F1") + "s";
+        string best200Text = PlayerPrefs.GetFloat("best100_200").ToString("F1") + "s";
         if (PlayerPrefs.GetFloat("best100_200") == 0)
-            j = "-";
-        inputGO[(int)Values.textInOnLineRaceGO.best200].GetComponent<UILabel>().text = j;
+            best200Text = "-";
+        inputGO[(int)Values.textInOnLineRaceGO.best200].GetComponent<UILabel>().text = best200Text;
 
         inputGO[(int)Values.textInOnLineRaceGO.rwl_str].GetComponent<UILabel>().text = "Race:" + Values.OnlineRaceCount + " Won:" + Values.OnlineRaceWin + " Lost:" + Values.OnlineRaceLose;
 
@@ -129,7 +129,7 @@ public class OnLineRaceMenu : MonoBehaviour
     {
         if (Values.menuIndex == (int)Values.menuIndexEn.onlineRaceMenu)
         {
-            inputGO[(int)Values.textInOnLineRaceGO.onlinePlayers].GetComponent<UILabel>().text = PhotonNetwork.countOfPlayers.ToString(); ;
+            inputGO[(int)Values.textInOnLineRaceGO.onlinePlayers].GetComponent<UILabel>().text = PhotonNetwork.countOfPlayers.ToString();
             Invoke("checkPlayerCount", 5);
             GetRaceToJoin();
         }
@@ -170,7 +170,7 @@ public class OnLineRaceMenu : MonoBehaviour
 
     public void stratMultiPlayerRacing()
     {
-        int p = Values.GetPowerOfCar(Values.car);
+        Values.GetPowerOfCar(Values.car);
  
         if (Values.MoneyIfLose <= Values.money)
         {
@@ -234,8 +234,8 @@ public class OnLineRaceMenu : MonoBehaviour
             {
                 if (r.playerCount == 1 && r.maxPlayers == 2)
                 {
-                    string checkRoom = DecodeRoomName(r.name);
-                    print(checkRoom);
+                    string roomLabel = DecodeRoomName(r.name);
+                    print(roomLabel);
 
                     GameObject listRoomGO = Instantiate(PrefabForList, Vector3.zero, Quaternion.identity) as GameObject;
 
@@ -244,7 +244,7 @@ public class OnLineRaceMenu : MonoBehaviour
                     listRoomGO.transform.localPosition = new Vector3(31, k * -130 + 420, 15);
                     listRoomGO.GetComponent<RaceData>().RoomName = r.name;
 
-                    listRoomGO.transform.FindChild("label").GetComponent<UILabel>().text = checkRoom;
+                    listRoomGO.transform.FindChild("label").GetComponent<UILabel>().text = roomLabel;
 
                     k++;
                 }
@@ -257,18 +257,18 @@ public class OnLineRaceMenu : MonoBehaviour
     private string DecodeRoomName(string ToSeperate)
     {
         string[] Seperated = ToSeperate.Split('_');
-        string TPW = string.Empty;
+        string roomText = string.Empty;
 
         for (int i = 0; i < Seperated.Length; i++)
         {
             print(Seperated[i]);
             if (i == 0)
             {
-                TPW += Seperated[i];
+                roomText += Seperated[i];
             }
             else if (i == 1)
             {
-                TPW += green + "\n" + Seperated[i] + "HP/";
+                roomText += green + "\n" + Seperated[i] + "HP/";
             }
             else if (i == 2)
             {
@@ -277,36 +277,34 @@ public class OnLineRaceMenu : MonoBehaviour
 
                 if (RaceMode == 1)
                 {
-                    RaceModeStr = 500.ToString() + "m";
+                    RaceModeStr = "500m";
                 }
                 else if (RaceMode == 2)
                 {
-                    RaceModeStr = 1000.ToString() + "m";
+                    RaceModeStr = "1000m";
                 }
                 else if (RaceMode == 3)
                 {
-                    RaceModeStr = 2000.ToString() + "m";
+                    RaceModeStr = "2000m";
                 }
                 else if (RaceMode == 4)
                 {
                     RaceModeStr = "Traffic";
                 }
 
-                TPW += RaceModeStr + string.Empty + end_color;
+                roomText += RaceModeStr + end_color;
             }
             else if (i == 3)
             {
                 continue;
             }
         }
-        return TPW;
+        return roomText;
     }
     private int DecodeRaceMode(string ToSeperate)
     {
-        int returnValue = 0;
         string[] Seperated = ToSeperate.Split('_');
-        returnValue = int.Parse(Seperated[2]);
-        return returnValue;
+        return int.Parse(Seperated[2]);
     }
 
     private bool isSearchingRace(string str)
@@ -374,16 +372,16 @@ public class OnLineRaceMenu : MonoBehaviour
             if (Values.FriendId[i] != 0)
             {
                 print("not zero i");
-                GameObject listRoomGO = Instantiate(PrefabForListFriend, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject friendRowGO = Instantiate(PrefabForListFriend, Vector3.zero, Quaternion.identity) as GameObject;
 
-                listRoomGO.transform.parent = parentOfFriends;
-                listRoomGO.transform.localScale = new Vector3(1, 1, 1);
-                listRoomGO.transform.localPosition = new Vector3(40, k * -110, 0);
+                friendRowGO.transform.parent = parentOfFriends;
+                friendRowGO.transform.localScale = new Vector3(1, 1, 1);
+                friendRowGO.transform.localPosition = new Vector3(40, k * -110, 0);
 
-                listRoomGO.transform.GetComponent<FriendItem>().id = Values.FriendId[i];
-                listRoomGO.transform.GetComponent<FriendItem>().name = Values.FrinedName[i];
+                friendRowGO.transform.GetComponent<FriendItem>().id = Values.FriendId[i];
+                friendRowGO.transform.GetComponent<FriendItem>().name = Values.FrinedName[i];
 
-                listRoomGO.transform.FindChild("label").GetComponent<UILabel>().text = Values.FrinedName[i];
+                friendRowGO.transform.FindChild("label").GetComponent<UILabel>().text = Values.FrinedName[i];
 
 
                 k++;
@@ -479,7 +477,6 @@ public class OnLineRaceMenu : MonoBehaviour
     public bool isHaveFriend(int idCheck)
     {
         print("checking id" + idCheck);
-        bool returnValue = false;
         for (int i = 0; i < Values.FriendId.Length; i++)
         {
 
@@ -488,7 +485,7 @@ public class OnLineRaceMenu : MonoBehaviour
                 return true;
             }
         }
-        return returnValue;
+        return false;
     }
 
 

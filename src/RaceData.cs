@@ -12,10 +12,8 @@ public class RaceData : MonoBehaviour
     }
     private int DecodeRaceMode(string ToSeperate)
     {
-        int returnValue = 0;
         string[] Seperated = ToSeperate.Split('_');
-        returnValue = int.Parse(Seperated[2]);
-        return returnValue;
+        return int.Parse(Seperated[2]);
     }
 
     // Update is called once per frame

@@ -3,7 +3,7 @@ using CoupledWheelDrive;
 
 public class RaceMenuItem : MonoBehaviour {
     SetCar SC;
-    int i;
+    int raceIndex;
 
     string white = "[ffffff]";
     string green = "[99ff00]"; //name
@@ -17,8 +17,8 @@ public class RaceMenuItem : MonoBehaviour {
     public void setRaceItem()
     {
         SC = Camera.main.GetComponent<SetCar>();
-        i = int.Parse(transform.name);
-        if (i == -1)
+        raceIndex = int.Parse(transform.name);
+        if (raceIndex == -1)
         {
             if (Values.car)
             {
@@ -30,52 +30,52 @@ public class RaceMenuItem : MonoBehaviour {
                 Values.MoneyIfWin = 1000;
                 if ((Values.money >= 250 && Values.hp < 190) || Values.money > 3000)
                 {
-                    transform.gameObject.SetActive(false);
+                    gameObject.SetActive(false);
                 }
                 else
                 {
-                    transform.gameObject.SetActive(true);
+                    gameObject.SetActive(true);
                 }
             }
         }
         else {
-            Values.MoneyIfWin = (i + 1) * 500;
-            Values.MoneyIfLose = ((i + 1) * 500) / 2;
+            Values.MoneyIfWin = (raceIndex + 1) * 500;
+            Values.MoneyIfLose = ((raceIndex + 1) * 500) / 2;
            
-            GameObject m1 = transform.FindChild("+money").gameObject;
-            m1.GetComponent<UILabel>().text = "+$" + Values.MoneyIfWin;
-            GameObject m2 = transform.FindChild("-money").gameObject;
-            m2.GetComponent<UILabel>().text = "-$" + Values.MoneyIfLose;
-            SC.setCarValues(SC.CarOrder[i]);
+            GameObject winMoneyGO = transform.FindChild("+money").gameObject;
+            winMoneyGO.GetComponent<UILabel>().text = "+$" + Values.MoneyIfWin;
+            GameObject loseMoneyGO = transform.FindChild("-money").gameObject;
+            loseMoneyGO.GetComponent<UILabel>().text = "-$" + Values.MoneyIfLose;
+            SC.setCarValues(SC.CarOrder[raceIndex]);
         }
 
-        GameObject t = transform.FindChild("racingItmeLabel").gameObject;
-        string s = string.Empty;
+        GameObject labelGO = transform.FindChild("racingItmeLabel").gameObject;
+        string distance = string.Empty;
 
-        Values.SetPlaceToRace(i);
+        Values.SetPlaceToRace(raceIndex);
         if (Values.PlaceToRace == (int)Values.placeIndex.usOne)
         {
-            s = "500";
+            distance = "500";
         }
         else if (Values.PlaceToRace == (int)Values.placeIndex.usTwo)
         {
-            s = "1000";
+            distance = "1000";
         }
         else if (Values.PlaceToRace == (int)Values.placeIndex.usThree)
         {
-            s = "2000";
+            distance = "2000";
         }
 
         string tempdone = string.Empty;
 
-        if (PlayerPrefs.GetInt("RacingItemDone" + i, 0) == 1)
+        if (PlayerPrefs.GetInt("RacingItemDone" + raceIndex, 0) == 1)
         {
             tempdone = blue + "Done!" + end_color + "\n";
         }
 
 
-        t.GetComponent<UILabel>().text =
-            tempdone +green +string.Empty + end_color+ orange  + s  + "m"+ end_color + green + "\nHP:"+ end_color + orange + Values.hp + end_color + green + "\nTorque:" + end_color + orange + Values.torque + end_color + green + "\n" + end_color + orange + Values.drivingWheel.ToString() + end_color;
+        labelGO.GetComponent<UILabel>().text =
+            tempdone +green + end_color+ orange  + distance  + "m"+ end_color + green + "\nHP:"+ end_color + orange + Values.hp + end_color + green + "\nTorque:" + end_color + orange + Values.torque + end_color + green + "\n" + end_color + orange + Values.drivingWheel.ToString() + end_color;
 
         if (Values.car)
         {
@@ -83,12 +83,12 @@ public class RaceMenuItem : MonoBehaviour {
 
             if (HPToCheck >= 50 && Values.hp < 400)
             {
-                transform.transform.GetComponent<UISprite>().enabled = true;
-                transform.transform.GetComponent<UISprite>().color = Color.red;
+                transform.GetComponent<UISprite>().enabled = true;
+                transform.GetComponent<UISprite>().color = Color.red;
             }
             else
             {
-                transform.transform.GetComponent<UISprite>().enabled = false;
+                transform.GetComponent<UISprite>().enabled = false;
             }
         }
     }

@@ -88,10 +88,10 @@ public class SetText : MonoBehaviour {
 			FrontGrip = axles.frontAxle.forwardGripFactor.ToString();
 			RearGrip = axles.rearAxle.forwardGripFactor.ToString();
 			shiftTime = drivetrain.shiftTime.ToString();
-			string AUTo = " (AUTO)";
+			string gearboxMode = " (AUTO)";
 				if (Values.car.GetComponent<MobileCarController>().isManual) {
-					AUTo = " (Manual)";}
-				AUTo = green+ AUTo + end_color;
+					gearboxMode = " (Manual)";}
+				gearboxMode = green+ gearboxMode + end_color;
 		Label.text = white + "HP:" + end_color 
 				+ orange + hp +"hp(" +hpRev +")" + end_color
 				+white + " \nTorque: " + end_color
@@ -105,7 +105,7 @@ public class SetText : MonoBehaviour {
 				+ white + " \nRear Grip: " + end_color
 						+ orange + RearGrip + end_color
 						+ white + " \nGears: " + end_color 
-				+ orange + gears + end_color + AUTo
+				+ orange + gears + end_color + gearboxMode
 				+ white + " \nCd: " + end_color 
 						+ orange + Cd + end_color
 						+ white + " \nDriving Wheel: " + end_color
@@ -124,48 +124,48 @@ public class SetText : MonoBehaviour {
 	/// and a header with both player names is added in the same left-to-right order as the figures.
 	/// </summary>
 	public void Label_set2(int i){
-		Drivetrain trans_2 = Values.car2.GetComponent<Drivetrain>();
+		Drivetrain drivetrain2 = Values.car2.GetComponent<Drivetrain>();
 		initialize();
 			hp = ((int)drivetrain.maxPower).ToString();
-			string hp2= ((int)trans_2.maxPower).ToString();
+			string hp2= ((int)drivetrain2.maxPower).ToString();
 			hpRev = drivetrain.maxPowerRPM.ToString();
-			string hpRev2= trans_2.maxPowerRPM.ToString();
+			string hpRev2= drivetrain2.maxPowerRPM.ToString();
 			mass = rigidbody.mass.ToString ();
 			string mass2 = Values.car2.GetComponent<Rigidbody>().mass.ToString ();
 			torque = ((int)drivetrain.maxTorque).ToString();
-			string torque2 =trans_2.maxTorque.ToString();
+			string torque2 =drivetrain2.maxTorque.ToString();
 			torqueRev = drivetrain.maxTorqueRPM.ToString();
-			string torqueRev2 = trans_2.maxTorqueRPM.ToString();
+			string torqueRev2 = drivetrain2.maxTorqueRPM.ToString();
 			Cd = Values.car.GetComponent<AerodynamicResistance>().Cx.ToString();
 			string Cd2 = Values.car2.GetComponent<AerodynamicResistance>().Cx.ToString();
 			maxRpm = drivetrain.maxRPM.ToString();
-			string maxRpm2 = trans_2.maxRPM.ToString();
+			string maxRpm2 = drivetrain2.maxRPM.ToString();
 			DrivingWheel = drivetrain.transmission.ToString();
-			string DrivingWheel2 = trans_2.transmission.ToString();
+			string DrivingWheel2 = drivetrain2.transmission.ToString();
 			gears = Values.car.GetComponent<MobileCarController>().maxGear.ToString();
-			string gears2 = (trans_2.gearRatios.Length-2).ToString();
+			string gears2 = (drivetrain2.gearRatios.Length-2).ToString();
 			FrontGrip = axles.frontAxle.forwardGripFactor.ToString();
 			RearGrip = axles.rearAxle.forwardGripFactor.ToString();
 			string FrontGrip2 = Values.car2.GetComponent<Axles>().frontAxle.forwardGripFactor.ToString();
 			string RearGrip2 = Values.car2.GetComponent<Axles>().rearAxle.forwardGripFactor.ToString();
 			shiftTime = drivetrain.shiftTime.ToString();
-			string shiftTime2 = trans_2.shiftTime.ToString();
-			string playerName2 =  string.Empty;
+			string shiftTime2 = drivetrain2.shiftTime.ToString();
+			string namesHeader =  string.Empty;
 			if(Values.raceMode != -2){
 				if(i ==0)
 					i = 1;
 				else
 					i = 0;
 				if(i ==1)
-					playerName2 = orange + Values.PlayerNameMultiCar2 + end_color +green+ " Player " +end_color +orange+ Values.PlayerName + end_color +"\n";
+					namesHeader = orange + Values.PlayerNameMultiCar2 + end_color +green+ " Player " +end_color +orange+ Values.PlayerName + end_color +"\n";
 				else
-					playerName2 = orange + Values.PlayerName + end_color +green+ " Player " +end_color +orange+ Values.PlayerNameMultiCar2 + end_color +"\n";
+					namesHeader = orange + Values.PlayerName + end_color +green+ " Player " +end_color +orange+ Values.PlayerNameMultiCar2 + end_color +"\n";
 		}
 		
 		
 		
 		if(i ==1){
-			Label.text = playerName2
+			Label.text = namesHeader
 			+ orange+ hp2 +"("
 				+hpRev2 +")"+ end_color + green + " HP "+ end_color +orange
 				+  hp+"(" +hpRev +")" + end_color+"\n"
@@ -181,7 +181,7 @@ public class SetText : MonoBehaviour {
 						+ orange + shiftTime2+green+"   Shift Time  "+ end_color +orange+ shiftTime+"s" + end_color;
 		}
 		else{
-			Label.text = playerName2
+			Label.text = namesHeader
 				+ orange+  hp+"(" +hpRev +")" + end_color +green + " HP "+ end_color + orange+  hp2 +"(" +hpRev2 +")"  + end_color+"\n"
 				+ orange + torque +"(" +torqueRev +")"+green +" Torque "+ end_color+ orange + torque2 +"(" +torqueRev2 +")" + end_color+"\n"
 				+ orange + maxRpm +green + "   Max RPM   " + end_color +orange+ maxRpm2 + end_color+"\n"
@@ -420,7 +420,7 @@ public class SetText : MonoBehaviour {
 				
 				// Wheel scale is refreshed after each grip change.
 				if(FGInput !=0f){ axles.frontAxle.forwardGripFactor = FGInput;PlayerPrefs.SetFloat("FforwardGripFactor"+Values.CurrentCarIndex,FGInput);setCar.SetWheelScale(Values.car);}
-				if(RGInput !=0f){ axles.rearAxle.forwardGripFactor = RGInput; PlayerPrefs.SetFloat("GforwardGripFactor"+Values.CurrentCarIndex,RGInput);;setCar.SetWheelScale(Values.car);}
+				if(RGInput !=0f){ axles.rearAxle.forwardGripFactor = RGInput; PlayerPrefs.SetFloat("GforwardGripFactor"+Values.CurrentCarIndex,RGInput);setCar.SetWheelScale(Values.car);}
 				
 				if(EngineMassInput !=0f){
 					// Body mass changes only by the difference between the new and old engine
@@ -527,8 +527,8 @@ public class SetText : MonoBehaviour {
 			string c_brake = chooseColor ( brakeInput,brakeTorque);
 			string c_RearGrip = chooseColor (RGInput,RearGrip);
 			// A gearbox item previews its own mode; any other item shows the car's.
-			string ISmanual = " (AUTO)"; if(gearsInput != 0f ? IsManualInput == 1f : Values.car.GetComponent<MobileCarController>().isManual){ISmanual = " (Manual)";}
-			string c_gears = chooseColor (gearsInput,gears) + green + " "+ ISmanual +end_color;  
+			string gearboxMode = " (AUTO)"; if(gearsInput != 0f ? IsManualInput == 1f : Values.car.GetComponent<MobileCarController>().isManual){gearboxMode = " (Manual)";}
+			string c_gears = chooseColor (gearsInput,gears) + green + " "+ gearboxMode +end_color;  
 			string c_Cd = chooseColor (CdInput,Cd);
 			string c_shiftTime = chooseColor (shiftTimeInput,shiftTime);
 			
@@ -589,9 +589,9 @@ public class SetText : MonoBehaviour {
 		if(input !=0f){
 		float value = input - org;
 		string value_str = string.Empty;
-				if(value <0){ value_str = "("+( input-org).ToString()+")" + end_color;}
-				else if(value >0) {value_str = "(+"+ (input-org).ToString()+ ")"+ end_color;}
-				else {value_str = string.Empty + end_color;}
+				if(value <0){ value_str = "("+value.ToString()+")" + end_color;}
+				else if(value >0) {value_str = "(+"+ value.ToString()+ ")"+ end_color;}
+				else {value_str = end_color;}
 
 			if(org > input)	color = red + value_str;
 			else color =  green +value_str; 
@@ -603,7 +603,6 @@ public class SetText : MonoBehaviour {
 	}
 
 	public void ShowResult(float car1FinisthTime,float car2FinisthTime, float timeTo100,float timeTo500,float maxSpeed1, bool updateResalt, float timeTo200){ 
-                        float _200km =timeTo200;
 		float timeDiff = 0f;
 		print("car1 f time  "+car1FinisthTime + "   car2 time f "+ car2FinisthTime);
 		if(Values.raceMode != -2){
@@ -651,11 +650,11 @@ public class SetText : MonoBehaviour {
 		string time200 = string.Empty;
 		// The 100-200 line is omitted when no time was recorded, that is, when the value is 0 or
 		// below.
-		if(_200km > 0f){
+		if(timeTo200 > 0f){
 			if(Values.raceMode == -2)
-				time200 = white+"\n(100-200)km/h: " + end_color + orange+ _200km.ToString("F") + "s" + end_color;
+				time200 = white+"\n(100-200)km/h: " + end_color + orange+ timeTo200.ToString("F") + "s" + end_color;
 			else
-				time200 = "\n" + orange + _200km.ToString("F") + end_color + white + " (100-200)km/h " + end_color
+				time200 = "\n" + orange + timeTo200.ToString("F") + end_color + white + " (100-200)km/h " + end_color
 					+ orange + Values.MultiRaceCar200km.ToString("F") + end_color;
 		}
 		if(Values.raceMode == -2){
