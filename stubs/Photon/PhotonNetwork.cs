@@ -97,9 +97,9 @@ public static class PhotonNetwork
 		if (!StartJoin("JoinRandomRoom"))
 			return false;
 		// rooms here have no custom properties: a non-empty filter matches none
-		bool anyProps = expectedCustomRoomProperties == null || expectedCustomRoomProperties.Count == 0;
+		bool noPropsFilter = expectedCustomRoomProperties == null || expectedCustomRoomProperties.Count == 0;
 		Send(() => {
-			Room r = rooms.Find(x => x.visible && !x.full && anyProps && (expectedMaxPlayers == 0 || x.maxPlayers == expectedMaxPlayers));
+			Room r = rooms.Find(x => x.visible && !x.full && noPropsFilter && (expectedMaxPlayers == 0 || x.maxPlayers == expectedMaxPlayers));
 			if (r == null)
 				Failed("OnPhotonRandomJoinFailed");
 			else
@@ -168,7 +168,7 @@ public static class PhotonNetwork
 			}
 			view.viewID = ++lastViewID;
 			view.owner = owner;
-		}) as GameObject;
+		});
 		views.Add(view);
 		return go;
 	}

@@ -134,16 +134,16 @@ public class Drivetrain : MonoBehaviour
 			rpm = Mathf.MoveTowards(rpm, target, 10000f * dt);
 			return 0f;
 		}
-		float turning = wheelRpm * ratio;
+		float coupledRpm = wheelRpm * ratio;
 		// Pulling away, the clutch slips and the engine holds the rpm the throttle gives.
-		rpm = Mathf.Max(turning, Mathf.Abs(v) < 10f ? Mathf.Lerp(idleRPM, maxTorqueRPM, throttle) : idleRPM);
-		float wheel = Mathf.Abs(ratio) / radius * engaged;
+		rpm = Mathf.Max(coupledRpm, Mathf.Abs(v) < 10f ? Mathf.Lerp(idleRPM, maxTorqueRPM, throttle) : idleRPM);
+		float torqueToForce = Mathf.Abs(ratio) / radius * engaged;
 		float force = 0f;
 		if (rpm >= maxRPM) rpm = maxRPM;
-		else force = Mathf.Min(open * Torque(rpm), clutchMaxTorque) * wheel * efficiency;
+		else force = Mathf.Min(open * Torque(rpm), clutchMaxTorque) * torqueToForce * efficiency;
 		force = Mathf.Min(force, maxPower * wattsPerHp / Mathf.Max(Mathf.Abs(v), 1f));
 		// What the engine's friction takes; more than the engine gives means engine braking.
-		force -= Friction(rpm, open) * wheel;
+		force -= Friction(rpm, open) * torqueToForce;
 		brakeForce = Mathf.Max(-force, 0f);
 		force = Mathf.Max(force, 0f);
 		return ratio < 0f ? -force : force;

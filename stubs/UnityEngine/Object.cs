@@ -110,7 +110,7 @@ namespace UnityEngine
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
-			if (c is MonoBehaviour b) EngineLoop.AwakeTree(this);
+			if (c is MonoBehaviour) EngineLoop.AwakeTree(this);
 			return c;
 		}
 

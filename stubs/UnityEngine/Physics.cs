@@ -113,8 +113,7 @@ namespace UnityEngine
 			bool hit = false;
 			foreach (Collider c in Live())
 			{
-				Bounds b = c.bounds;
-				if (!b.RayHit(ray, out float d) || d > best) continue;
+				if (!c.bounds.RayHit(ray, out float d) || d > best) continue;
 				best = d; hit = true;
 				hitInfo = new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d };
 			}
@@ -136,9 +135,9 @@ namespace UnityEngine
 				if (k is Rigidbody r && !r.isKinematic && r.gameObject.live) r.Integrate(dt);
 				else if (k is Collider c && c.live) all.Add(c);
 			Collider[] triggers = all.Where(c => c.isTrigger).ToArray();
-			Bounds[] tb = triggers.Select(t => t.bounds).ToArray();
-			Rigidbody[] tr = triggers.Select(t => t.attachedRigidbody).ToArray();
-			var now = new HashSet<(Collider, Collider)>();
+			Bounds[] triggerBounds = triggers.Select(t => t.bounds).ToArray();
+			Rigidbody[] triggerBodies = triggers.Select(t => t.attachedRigidbody).ToArray();
+			var touching = new HashSet<(Collider, Collider)>();
 			var entered = new List<(Collider, Collider)>();
 			foreach (Collider c in all)
 			{
@@ -148,12 +147,12 @@ namespace UnityEngine
 				for (int i = 0; i < triggers.Length; i++)
 				{
 					Collider t = triggers[i];
-					if (ReferenceEquals(tr[i], r) || !cb.Intersects(tb[i]) || ignored.Contains((c, t))) continue;
-					now.Add((c, t));
+					if (ReferenceEquals(triggerBodies[i], r) || !cb.Intersects(triggerBounds[i]) || ignored.Contains((c, t))) continue;
+					touching.Add((c, t));
 					if (!overlaps.Contains((c, t))) entered.Add((c, t));
 				}
 			}
-			overlaps = now;
+			overlaps = touching;
 			foreach ((Collider c, Collider t) in entered)
 			{
 				if (!t.live || !c.live) continue;
