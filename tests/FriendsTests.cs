@@ -1,3 +1,4 @@
+using CoupledWheelDrive;
 using UnityEngine;
 using Xunit;
 
@@ -18,13 +19,13 @@ public class FriendsTests : OnlineGame
 		RaceBob();
 		Do("SetYesOwn");
 		Assert.DoesNotContain("friendResult", Screen);
-		BobSends(4, 3);
+		BobSends((int)socketValues.friend, (int)socketValues.yesfriend);
 		Assert.Contains("friendResult: Done!", Screen);
 		Assert.Equal(2, PlayerPrefs.GetInt("Fid0"));
 		Assert.Equal("Bob", PlayerPrefs.GetString("Fname0"));
 
 		Do("replayNo", "Submit");
-		Assert.True(WaitFor(() => Values.menuIndex == 19, 1));
+		Assert.True(WaitFor(() => Values.menuIndex == (int)Values.menuIndexEn.onlineRaceMenu, 1));
 		Wait(2);
 		Assert.Contains("label: Bob", Screen);
 		Do("ShowFriendOptions Bob", "JoinFriend Bob");
@@ -51,7 +52,7 @@ public class FriendsTests : OnlineGame
 			PlayerPrefs.SetInt("Fid" + i, 100 + i);
 		host.Restart();
 		RaceBob();
-		BobSends(4, 3);
+		BobSends((int)socketValues.friend, (int)socketValues.yesfriend);
 		Assert.DoesNotContain("friendResult", Screen);
 		Do("SetYesOwn");
 		Assert.Contains("friendResult: Friend list is full", Screen);

@@ -35,7 +35,7 @@ public class GarageTests : Game
 		Do("YES_NO_Menu 1", "Cancel_Button");
 		Assert.Contains("HP:113hp", Screen);
 		Do("YES_NO_Menu 1", "YES_Button");
-		Assert.Equal(6, Values.menuIndex);
+		Assert.Equal((int)Values.menuIndexEn.tuning, Values.menuIndex);
 		Assert.Contains("HP:110hp", Screen);
 		Assert.Equal("$1500", host.Find("24").transform.FindChild("price").GetComponent<UILabel>().text);
 

@@ -56,7 +56,7 @@ public class OnlineFreeDriveTests : Game
 		Do("SetToggleNeg 1");
 		Bob("SendValue", 6, 1);
 		Assert.True(WaitFor(() => PhotonNetwork.inRoom && PhotonNetwork.room.name == room, 3));
-		Assert.Equal(17, Values.menuIndex);
+		Assert.Equal((int)Values.menuIndexEn.loadingInGame, Values.menuIndex);
 		Assert.Equal(2, PhotonNetwork.room.maxPlayers);
 		Assert.Equal(2, Values.raceMode); // bet 1 is the 1000 m race
 
@@ -86,7 +86,7 @@ public class OnlineFreeDriveTests : Game
 		Do("SetToggleNeg 12");
 		Bob("SendValue", 6, 10);
 		Wait(2);
-		Assert.Equal(17, Values.menuIndex);
+		Assert.Equal((int)Values.menuIndexEn.loadingInGame, Values.menuIndex);
 		Assert.False(PhotonNetwork.inRoom); // waits until Bob's room is listed
 		PhotonTest.LeaveRoom(bob);
 		PhotonTest.CreateRoom(bob, "Bob#1", 2);

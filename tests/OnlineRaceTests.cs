@@ -11,7 +11,7 @@ public abstract class OnlineGame : Game
 	protected void GoOnline()
 	{
 		Do("BuyCar", "RaceMenu", "MultiPlayer", "set nameInput Ann", "OkPlayerName");
-		Assert.True(WaitFor(() => Values.menuIndex == 19, 3));
+		Assert.True(WaitFor(() => Values.menuIndex == (int)Values.menuIndexEn.onlineRaceMenu, 3));
 	}
 
 	protected void BobSends(int variable, object value)
@@ -133,7 +133,7 @@ public class OnlineRaceTests : OnlineGame
 		Do("replayYes", "Submit");
 		Assert.Contains("You do not have enough money for a rematch", Screen);
 		Do("okButton");
-		Assert.Equal(19, Values.menuIndex);
+		Assert.Equal((int)Values.menuIndexEn.onlineRaceMenu, Values.menuIndex);
 	}
 
 	[Fact]
@@ -144,12 +144,12 @@ public class OnlineRaceTests : OnlineGame
 		Assert.False(PlayerPrefs.HasKey("PlayerName"));
 
 		Do("set nameInput Ann", "OkPlayerName");
-		Assert.True(WaitFor(() => Values.menuIndex == 19, 3));
+		Assert.True(WaitFor(() => Values.menuIndex == (int)Values.menuIndexEn.onlineRaceMenu, 3));
 		Values.money = 100;
 		Do("CreateRacing");
 		Assert.Contains("label: You do not have enough money for an online race", Screen);
 		Do("okButton");
-		Assert.Equal(19, Values.menuIndex);
+		Assert.Equal((int)Values.menuIndexEn.onlineRaceMenu, Values.menuIndex);
 		Assert.False(PhotonNetwork.inRoom);
 
 		Values.money = 2000;

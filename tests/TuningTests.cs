@@ -25,7 +25,7 @@ public class TuningTests : Game
 		Do("okButton", "Check 7", "Check 0");
 		Assert.Contains("label: This item can not be set on this car", Screen);
 		Do("okButton");
-		Assert.Equal(6, Values.menuIndex);
+		Assert.Equal((int)Values.menuIndexEn.tuning, Values.menuIndex);
 		Assert.Equal(60500, Values.money);
 		host.Restart();
 		Assert.Contains("HP:113hp", Screen);
