@@ -844,7 +844,7 @@ public class MultiPlayer: Photon.PunBehaviour {
 	public void Back()
 	{
 		PhotonNetwork.Disconnect ();
-		mainController.Back ();
+		Values.mainController.Back ();
 	}
 
 	public void sendValue (int variable , int value)

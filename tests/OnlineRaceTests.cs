@@ -162,4 +162,17 @@ public class OnlineRaceTests : OnlineGame
 		Assert.Contains("label: Your opponent has left the race", Screen);
 		Assert.True(WaitFor(() => !PhotonNetwork.connected, 1));
 	}
+
+	// Back from the race list on its first visit in a start, before any race was created, leaves it for the race menu.
+	[Fact]
+	public void BackFromTheListOnAFirstVisitReturnsToTheRaceMenuOffline()
+	{
+		GoOnline();
+		host.Restart();
+		Do("RaceMenu", "MultiPlayer");
+		Assert.True(WaitFor(() => Values.menuIndex == (int)Values.menuIndexEn.onlineRaceMenu, 3));
+		Do("MultiPlayer.Back");
+		Assert.Equal(16, Values.menuIndex);
+		Assert.False(PhotonNetwork.connected);
+	}
 }
